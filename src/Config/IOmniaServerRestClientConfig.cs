@@ -1,0 +1,7 @@
+namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Config
+{
+    public interface IOmniaServerRestClientConfig
+    {
+        public string OmniaRestEndpoint { get; }
+    }
+}

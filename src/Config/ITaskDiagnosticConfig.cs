@@ -1,0 +1,17 @@
+using Braroro.Elvovia.TC.Libs.Abstractions.Util;
+
+namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Config
+
+{
+    public interface ITaskDiagnosticConfig
+    {
+        public bool Enabled { get; }
+
+        public TimerOptions Timer { get; }
+        public string AlarmQueue { get; }
+        public string DiagnosticStatusQueue { get; }
+        public int MaxNumberOfTries { get; }
+        public int RecoveryTimerInterval { get; }
+        public int StoreTimerInterval { get; }
+    }
+}

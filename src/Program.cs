@@ -1,0 +1,12 @@
+using System;
+using System.Threading.Tasks;
+using Braroro.Elvovia.Libs.DependencyInjection;
+using Braroro.Elvovia.TC.Libs.MicroserviceChassis;
+
+namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter
+{
+    public static class Program
+    {
+        public static async Task Main(string[] args) => await ServiceProgram.Main(DependencyFactory.Instance, args);
+    }
+}

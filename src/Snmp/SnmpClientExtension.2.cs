@@ -1,0 +1,105 @@
+using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
+using Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Ntcip1209AdapterTests")]
+
+namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
+{
+    public partial class SnmpClientExtension
+        : SnmpClient,
+        ISnmpClientNtcip1209
+    {
+        public bool? ExecutePendingConfigurationChange()
+        {
+            CreateRequest();
+            bool? result = default;
+
+            AddVariable("1.3.6.1.4.1.1206.4.2.6.3.6");
+            var response = Get();
+            if (response != null)
+            {
+                response.TryGetValue("1.3.6.1.4.1.1206.4.2.6.3.6", out dynamic value);
+
+                CreateRequest();
+                CreatePdu(PduType.Get);
+                AddVariable("1.3.6.1.4.1.1206.4.2.4.1.2.0");
+                response = Get();
+                if (response != null)
+                {
+                    dynamic currentMode = null;
+                    if (response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode) && currentMode != 8)
+                    {
+                        if (currentMode != 4)
+                        {
+                            result = false;
+                        }
+                        else
+                        {
+                            CreatePdu(PduType.Set);
+                            AddVariable("1.3.6.1.4.1.1206.4.2.4.1.1.0", 8);
+                            if (Set() != null)
+                            {
+                                do
+                                {
+                                    CreatePdu(PduType.Get);
+                                    AddVariable("1.3.6.1.4.1.1206.4.2.4.1.2.0");
+                                    response = Get();
+                                    if (response == null)
+                                    {
+                                        result = default;
+                                        break;
+                                    }
+
+                                    if (response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode))
+                                    {
+                                        if (currentMode == 2)
+                                        {
+                                            result = true;
+                                        }
+                                        else if (currentMode != 3)
+                                        {
+                                            result = false;
+                                        }
+                                    }
+                                } while (--value > 0 && currentMode == 3);
+                            }
+                        }
+                    }
+                }
+            }
+
+            return result;
+        }
+
+        public bool? AbortPendingConfiguration()
+        {
+            CreateRequest();
+
+            CreatePdu(PduType.Get);
+            AddVariable("1.3.6.1.4.1.1206.4.2.4.1.2.0");
+            bool? result = default;
+            var response = Get();
+            dynamic currentMode = null;
+            if (response != null && response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode) && currentMode != 8)
+            {
+                response = Get();
+                if (response != null && response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode))
+                {
+                    if (currentMode != 4)
+                    {
+                        result = false;
+                    }
+                    else
+                    {
+                        CreatePdu(PduType.Set);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.1.1.0", 9);
+
+                        if (Set() == null)
+                            result = default;
+                    }
+                }
+            }
+            return result;
+        }
+    }
+}

@@ -1,0 +1,216 @@
+namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
+{
+    /// <summary>
+    /// Class to serve as an extension of the snmp client library
+    /// </summary>
+    public class SnmpClientExtension : Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient, ISnmpClientNtcip1209
+    {
+        /// <summary>
+        /// Gets the output configuration information for an output by communicating with the cabinet via SNMP
+        /// </summary>
+        /// <param name="outputNumbers">Output parameters of which configuration information is requested for</param>
+        /// <returns></returns>
+        public System.Collections.Generic.List<SnmpModels.OutputConfigurationEntry> RetrieveOutputConfiguration(int[] outputNumbers)
+        {
+            CreateRequest();
+            System.Collections.Generic.List<SnmpModels.OutputConfigurationEntry> result = new System.Collections.Generic.List<SnmpModels.OutputConfigurationEntry>();
+
+            foreach (int i in outputNumbers)
+            {
+                if (IsLessThanOrEqual(i, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
+                {
+                    string rowPointer = string.Format(".{0}", i);
+                    CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.2" + rowPointer);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.3" + rowPointer);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.4" + rowPointer);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.5" + rowPointer);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.6" + rowPointer);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.7" + rowPointer);
+                    System.Collections.Generic.Dictionary<string, object> variables = Get();
+
+                    if (variables != null)
+                    {
+                        result.Add(new SnmpModels.OutputConfigurationEntry
+                        {
+                            OutputNumber = i,
+                            OutputSensorZoneNumber = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.2" + rowPointer),
+                            OutputFailsafeMode = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.3" + rowPointer),
+                            OutputModeStatus = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.4" + rowPointer),
+                            OutputLabel = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.5" + rowPointer),
+                            OutputArmingEnables = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.6" + rowPointer),
+                            OutputArmingMode = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.7" + rowPointer)
+                        });
+                    }
+                    else
+                    {
+                        result = null;
+                        break;
+                    }
+                }
+            }  //end foreach loop
+
+            return result;
+        }
+
+
+        /// <summary>
+        /// Gets the output group state information by communicating with the cabinet via SNMP
+        /// </summary>
+        /// <param name="outputGroupNumbers">Output group parameters of which configuration information is requested for</param>
+        /// <returns></returns>
+        public System.Collections.Generic.List<SnmpModels.OutputGroupEntry> RetrieveOutputGroup(int[] outputGroupNumbers)
+        {
+            CreateRequest();
+            System.Collections.Generic.List<SnmpModels.OutputGroupEntry> result = new System.Collections.Generic.List<SnmpModels.OutputGroupEntry>();
+
+            foreach (int i in outputGroupNumbers)
+            {
+                if (IsLessThanOrEqual(i, "1.3.6.1.4.1.1206.4.2.4.2.3.0"))
+                {
+                    string rowPointer = string.Format(".{0}", i);
+                    CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.4.1.2" + rowPointer);
+
+                    System.Collections.Generic.Dictionary<string, object> variables = Get();
+
+                    if (variables != null)
+                    {
+                        result.Add(new SnmpModels.OutputGroupEntry
+                        {
+                            OutputGroupNumber = i,
+                            OutputGroupOutputState = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.4.1.2" + rowPointer)
+                        });
+                    }
+                    else
+                    {
+                        result = null;
+                        break;
+                    }
+                }
+            }  //end foreach loop
+
+            return result;
+        }
+
+
+        public System.Collections.Generic.List<SnmpModels.ZoneSequenceEntry> RetrieveSensorZoneSequenceParameters(int[] sensorZoneNumbers)
+        {
+            CreateRequest();
+            System.Collections.Generic.List<SnmpModels.ZoneSequenceEntry> result = new System.Collections.Generic.List<SnmpModels.ZoneSequenceEntry>();
+
+            foreach (int sensorZoneNumber in sensorZoneNumbers)
+            {
+                if (IsLessThanOrEqual(sensorZoneNumber, @"1.3.6.1.4.1.1206.4.2.4.1.4.0"))
+                {
+                    string rowPointer = string.Format(".{0}", sensorZoneNumber);
+                    CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointer);
+                    AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointer);
+
+                    System.Collections.Generic.Dictionary<string, object> variables = Get();
+                    if (variables != null)
+                    {
+                        result.Add(new SnmpModels.ZoneSequenceEntry
+                        {
+                            SensorZoneNumber = sensorZoneNumber,
+                            NumSampleDataEntries = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointer),
+                            NumSensorZoneClass = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointer)
+                        });
+                    }
+                    else
+                    {
+                        result = null;
+                        break;
+                    }
+
+                }
+            }
+            return result;
+        }
+
+
+        public SnmpModels.SampleDataEntry RetrieveSpecificSampleData(int sensorZoneNumber, int sampleEntryNum, int sampleZoneClass)
+        {
+            CreateRequest();
+            SnmpModels.SampleDataEntry result = null;
+
+            if (IsLessThanOrEqual(sensorZoneNumber, @"1.3.6.1.4.1.1206.4.2.4.1.4.0"))
+            {
+                string rowPointerSensor = string.Format(".{0}", sensorZoneNumber);
+                string rowPointerSample = string.Empty;
+                string rowPointerVehClass = string.Empty;
+                int? endTime = null;
+                int? id = null;
+                bool test = true;
+                while (IsLessThanOrEqual(sampleEntryNum, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointerSensor) & test)
+                {
+                    rowPointerSample = string.Format(".{0}", sampleEntryNum);
+                    System.Collections.Generic.Dictionary<string, object> variables;
+                    object const2Value;
+
+                    if (IsLessThanOrEqual(sampleZoneClass, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointerSensor))
+                    {
+                        rowPointerVehClass = string.Format(".{0}", sampleZoneClass);
+                        CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+                        variables = Get();
+                        if (variables == null)
+                        {
+                            break;
+                        }
+                        const2Value = null;
+                        variables.TryGetValue(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor, out const2Value);
+
+                        endTime = (dynamic)const2Value;
+
+                        CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.6" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.7" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+                        AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
+
+                        variables = Get();
+                        if (variables == null)
+                        {
+                            break;
+                        }
+                        const2Value = null;
+                        variables.TryGetValue(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor, out const2Value);
+                        id = (dynamic)const2Value;
+
+                        result = new SnmpModels.SampleDataEntry
+                        {
+                            SensorZoneNumber = sensorZoneNumber,
+                            SampleEntryNum = sampleEntryNum,
+                            SampleZoneClass = sampleZoneClass,
+                            SampleEndTime = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleVolumeData = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SamplePercentOccupancy = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleSpeedData = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.6" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleZoneStatus = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.7" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleSequenceNumber = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor)
+                        };
+                    }
+
+                    if (endTime != id || (!endTime.HasValue && !id.HasValue))
+                    {
+                        result = null;
+                        sampleEntryNum++;
+                    }
+                    else
+                    {
+                        test = false;
+                    }
+
+                }
+
+            }
+
+            return result;
+        }
+
+    }
+}

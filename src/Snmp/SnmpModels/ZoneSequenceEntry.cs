@@ -1,0 +1,11 @@
+namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels
+{
+    public class ZoneSequenceEntry 
+    {
+        public int SensorZoneNumber { get; set; }
+
+        public int NumSampleDataEntries { get; set; }
+
+        public int NumSensorZoneClass { get; set; }
+    }
+}
