@@ -5,7 +5,7 @@ using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 {
-    public interface ISnmpClientNtcip1209 : ISnmpClient
+    public partial interface ISnmpClientNtcip1209 : ISnmpClient
     {
         // THE BELOW METHODS PROVIDE THE FUNCTIONALITY OF THE NTCIP 1209 PROTOCOL
 
@@ -85,15 +85,5 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         // Retrieve Loop System Status
         List<LoopSystemStatusEntry> RetrieveLoopSystemStatus(int[] sensorZoneNumbers);
 
-        // IMAGE BUILDING
-        // Set The Build Image Parameter
-        int? SetTheBuildImageParameter(int sensorZoneNumber, ImageData values);
-
-        // Set Cancel Build In Progress
-        bool? SetCancelBuildInProgress(int sensorZoneNumber);
-        int? GetMaxSensorZone();
-        List<int> GetKeysFromAParticularOid(string initialOid);
-        //SENSOR ZONES
-        List<int> GetAllSensorZones();
     }
 }

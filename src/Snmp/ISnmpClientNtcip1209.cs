@@ -4,7 +4,7 @@ using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 {
-    public interface ISnmpClientNtcip1209 : ISnmpClient
+    public partial interface ISnmpClientNtcip1209 : ISnmpClient
     {
         /// <summary>
         /// Set the parameter BUILD_IMAGE -- Indicate the a new image should be built with the next detection cycle

@@ -1,9 +1,11 @@
+using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
+
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 {
     /// <summary>
     /// Class to serve as an extension of the snmp client library
     /// </summary>
-    public class SnmpClientExtension : Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient, ISnmpClientNtcip1209
+    public partial class SnmpClientExtension : Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient, ISnmpClientNtcip1209
     {
         /// <summary>
         /// Gets the output configuration information for an output by communicating with the cabinet via SNMP

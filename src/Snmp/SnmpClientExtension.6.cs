@@ -30,9 +30,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 if (zoneClassValuesDictionary != null)
                 {
                     // try to retrieve the max number of collection sets in one zone class and the number of zone classes
-                    zoneClassValuesDictionary.TryGetValue("1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + sensorZoneIndex + sensorZoneIndex, out var valueFromDictionary);
+                    zoneClassValuesDictionary.TryGetValue("1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + sensorZoneIndex, out var valueFromDictionary);
                     int numberOfSampleCollectionsInOneZoneClass = (dynamic)valueFromDictionary ?? 0;
-                    zoneClassValuesDictionary.TryGetValue("1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + sensorZoneIndex + sensorZoneIndex, out valueFromDictionary);
+                    zoneClassValuesDictionary.TryGetValue("1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + sensorZoneIndex, out valueFromDictionary);
                     int numberOfZoneClasses = (dynamic)valueFromDictionary ?? 0;
 
                     // loop through the number of sample collections (i.e. sample collection sets, or "collection" or "frame" in snmpwalk info)
@@ -67,7 +67,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
                                 zoneClassValuesDictionary.TryGetValue(
                                     "1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex +
-                                    sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex, out valueFromDictionary);
+                                    sampleCollectionIndex + sensorZoneIndex, out valueFromDictionary);
                                 currentSampleZoneStatus = (dynamic)valueFromDictionary;
                             }
 
@@ -91,7 +91,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                             {
                                 zoneClassValuesDictionary.TryGetValue(
                                     "1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex +
-                                    sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex, out valueFromDictionary);
+                                    sampleCollectionIndex + sensorZoneIndex, out valueFromDictionary);
                                 previousSampleZoneStatus = (dynamic)valueFromDictionary;
                             }
 
@@ -101,12 +101,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                 SensorZoneNumber = sensorZoneNumber,
                                 SampleEntryNum = entryNumIndex,
                                 SampleZoneClass = zoneClassRowIndex,
-                                SampleEndTime = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex),
-                                SampleVolumeData = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex),
-                                SamplePercentOccupancy = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex),
-                                SampleSpeedData = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.6" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex),
-                                SampleZoneStatus = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.7" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex),
-                                SampleSequenceNumber = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex + sensorZoneIndex),
+                                SampleEndTime = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
+                                SampleVolumeData = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
+                                SamplePercentOccupancy = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
+                                SampleSpeedData = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.6" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
+                                SampleZoneStatus = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.7" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
+                                SampleSequenceNumber = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
                             });
                         }
 

@@ -9,7 +9,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
     /// <summary>
     /// Contains extended variants of snmp client methods.
     /// </summary>
-    public class SnmpClientExtension : SnmpClient, ISnmpClientNtcip1209
+    public partial class SnmpClientExtension : SnmpClient, ISnmpClientNtcip1209
     {
         /// <summary>
         /// This _method retrieves conformant most recent data

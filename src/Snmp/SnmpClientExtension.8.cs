@@ -178,7 +178,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 CreatePdu(PduType.Get);
                 AddVariable($"1.3.6.1.4.1.1206.4.2.4.1.5.1.1.{i}");
                 var stateResult = Get();
-                if (stateResult != null && stateResult.TryGetValue($"1.3.6.1.4.1.1206.4.2.4.1.5.1.1.{i}.{i}", out var octetData1))
+                if (stateResult != null && stateResult.TryGetValue($"1.3.6.1.4.1.1206.4.2.4.1.5.1.1.{i}", out var octetData1))
                 {
                     sensorZones.Add((int)(dynamic)octetData1);
                 }

@@ -3,12 +3,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
     using System;
     using System.Linq;
     using System.Threading.Tasks;
-    using Models = Braroro.Elvovia.TC.Libs.DataModels.Snmp;
     using NtcipSnmpModels = Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
     using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
     using Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet;
     using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
-    using SnmpSharpNet;
 
     public partial class SnmpClientExtension : Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient, ISnmpClientNtcip1209
     {

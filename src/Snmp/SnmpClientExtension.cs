@@ -6,7 +6,7 @@ using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Config;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 {
-    public class SnmpClientExtension : SnmpClient, ISnmpClientNtcip1209
+    public partial class SnmpClientExtension : SnmpClient, ISnmpClientNtcip1209
     {
         private readonly ICircuitBreakerConfiguration config;
 

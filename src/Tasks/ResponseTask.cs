@@ -1,8 +1,10 @@
 /*
  * Gives derived tasks two stateless helpers. One looks up a linked asset in the status map and
  * builds SNMP v2 client settings from that asset's stored parameters. The other maps a raw device
- * result to a Success or Rejected CommandResponse.
+ * result to a Success or Rejected CommandResponse. RunCommands joins them to answer a message of
+ * commands with the task's own helpers.
  */
+using Braroro.Elvovia.TC.Libs.Abstractions.Logging;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Libs.DataModels;
 using Braroro.Elvovia.TC.Libs.StatusMap;
@@ -11,6 +13,7 @@ using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 {
@@ -22,6 +25,41 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             ITaskBaseConnectionParametersConfig taskBaseConnectionParameters)
             : base(statusMap, snmpClient, taskBaseConnectionParameters)
         {
+        }
+
+        /// <summary>
+        /// Runs each command of a CommandCollection message: the unit is looked up, the client is
+        /// configured and a request created, then runHelper calls the helper that the command
+        /// names with the command's parameters. An unknown asset, an unknown name (runHelper
+        /// answers null), a missing parameter or a helper that throws give Rejected.
+        /// </summary>
+        protected CommandResponseCollection RunCommands(string message, Func<string, Func<string, object>, object> runHelper)
+        {
+            var responses = new CommandResponseCollection { Items = new List<CommandResponse>() };
+            foreach (var command in JsonConvert.DeserializeObject<CommandCollection>(message).Items)
+            {
+                object result = null;
+                var clientConfiguration = GetAssociatedAssetForConnectionSetup(command.AssociatedAsset);
+                if (clientConfiguration == null)
+                {
+                    Logger.Warn($"Command {command.Name}: asset {command.AssociatedAsset} not found.");
+                }
+                else
+                {
+                    try
+                    {
+                        snmpClient.SetConfig(clientConfiguration);
+                        snmpClient.CreateRequest();
+                        result = runHelper(command.Name, key => command.Parameters.First(p => p.Key == key).Value);
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Error($"Command {command.Name} failed: {e.Message}");
+                    }
+                }
+                responses.Items.Add(CreateCommandResponse(command.Name, result, command.AssociatedAsset));
+            }
+            return responses;
         }
 
         protected ISnmpClientConfiguration GetAssociatedAssetForConnectionSetup(string associatedAsset)

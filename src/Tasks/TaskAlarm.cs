@@ -17,6 +17,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using ITimer = Braroro.Elvovia.TC.Libs.Abstractions.Util.ITimer;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 {

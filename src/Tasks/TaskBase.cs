@@ -18,7 +18,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         protected readonly IStatusMap statusMap;
         protected readonly ISnmpClientNtcip1209 snmpClient;
         protected readonly ITaskBaseConnectionParametersConfig taskBaseConnectionParameters;
-        protected readonly IJsonSerializer ed;
+        protected readonly IJsonSerializer jsonSerializer;
 
         protected ITimer timerStore;
         protected ITimer timerSend;
@@ -36,7 +36,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             this.statusMap = statusMap ?? throw new ArgumentNullException(nameof(statusMap));
             this.snmpClient = snmpClient ?? throw new ArgumentNullException(nameof(snmpClient));
             this.taskBaseConnectionParameters = taskBaseConnectionParameters ?? throw new ArgumentNullException(nameof(taskBaseConnectionParameters));
-            ed = jsonSerializer ?? throw new ArgumentNullException(nameof(jsonSerializer));
+            this.jsonSerializer = jsonSerializer ?? throw new ArgumentNullException(nameof(jsonSerializer));
 
         }
 

@@ -66,8 +66,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
         /// <summary>
         /// Responses that failed to send, filled by SendOrStoreCommandResponse and read by
-        /// StoreCommandResponse; entries are only ever appended here, and the Uid check when
-        /// storing keeps them from being written to the database twice.
+        /// StoreCommandResponse, which empties it once they are written to the database.
         /// </summary>
         private List<CommandResponse> commandResponseToStore = new List<CommandResponse>();
 
@@ -88,8 +87,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             ITaskBaseConnectionParametersConfig taskBaseConnectionParameters) : base(statusMap, snmpClient, taskBaseConnectionParameters)
         {
             this.messageBroker = messageBroker ?? throw new ArgumentNullException(nameof(messageBroker));
-            this.config = config ?? throw new ArgumentNullException(nameof(messageBroker));
-            commandResponseDbRepository = repository ?? throw new ArgumentNullException(nameof(commandResponseDbRepository));
+            this.config = config ?? throw new ArgumentNullException(nameof(config));
+            commandResponseDbRepository = repository ?? throw new ArgumentNullException(nameof(repository));
             // Example: a RecoveryTimerInterval of 30 becomes 30000.
             recoveryTimerInterval = config.RecoveryTimerInterval * 1000;
             storeTimerInterval = config.StoreTimerInterval * 1000;
@@ -175,43 +174,38 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
         /// <summary>
         /// This method stores the CommandResponse collection in Db every time
-        /// the timer elapses, serializing the parameter values of every element
-        /// that is not stored yet.
+        /// the timer elapses, serializing the parameter values of every element,
+        /// and empties the collection.
         /// </summary>
         private void StoreCommandResponse(object sender)
         {
-            // Runs on every store tick over the whole in-memory list, including entries already
-            // written on earlier ticks.
+            // Runs on every store tick over the in-memory list, which is emptied afterwards so
+            // that no response is written twice.
             Logger.Info("Saving Command Response into DB.");
             foreach (CommandResponse commandResponse in commandResponseToStore)
             {
-                // Skips a response whose Uid is already stored for this task, which stops repeated
-                // ticks from inserting the same response again; the repository is queried once per
-                // list entry.
-                if (!commandResponseDbRepository.GetAll().Any(a => a.Uid == commandResponse.UId && a.SourceTask == SourceTask.TaskCommand))
+                List<CommandResponseParameterDb> parameters = new List<CommandResponseParameterDb>();
+
+                foreach (Parameter parameter in commandResponse.Parameters)
                 {
-                    List<CommandResponseParameterDb> parameters = new List<CommandResponseParameterDb>();
-
-                    foreach (Parameter parameter in commandResponse.Parameters)
-                    {
-                        // Values are serialized to strings with ObjectSerializer;
-                        // LoadStoredCommandResponseForResend reverses this with Deserialize, so
-                        // both sides must use the same format.
-                        parameters.Add(new CommandResponseParameterDb { Key = parameter.Key, Value = ObjectSerializer.Serialize(parameter.Value) });
-                    }
-
-                    // Rows are tagged with SourceTask.TaskCommand so the load step can pick out
-                    // this task's rows from the repository.
-                    commandResponseDbRepository.Create(new CommandResponseDb
-                    {
-                        Uid = commandResponse.UId,
-                        Message = commandResponse.Message,
-                        ResponseStatusType = commandResponse.Status,
-                        SourceTask = SourceTask.TaskCommand,
-                        Parameters = parameters
-                    });
+                    // Values are serialized to strings with ObjectSerializer;
+                    // LoadStoredCommandResponseForResend reverses this with Deserialize, so
+                    // both sides must use the same format.
+                    parameters.Add(new CommandResponseParameterDb { Key = parameter.Key, Value = ObjectSerializer.Serialize(parameter.Value) });
                 }
+
+                // Rows are tagged with SourceTask.TaskCommand so the load step can pick out
+                // this task's rows from the repository.
+                commandResponseDbRepository.Create(new CommandResponseDb
+                {
+                    Uid = commandResponse.UId,
+                    Message = commandResponse.Message,
+                    ResponseStatusType = commandResponse.Status,
+                    SourceTask = SourceTask.TaskCommand,
+                    Parameters = parameters
+                });
             }
+            commandResponseToStore.Clear();
         }
 
         /// <summary>
@@ -289,7 +283,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     // Rows are deleted only after Send returns true; on false they stay and the
                     // next tick sends them again.
                     Logger.Info("Command Response stored send. Deleting from DB.");
-                    commandResponseDbRepository.Delete(commandResponseDbRepository.GetAll().ToList());
+                    commandResponseDbRepository.Delete(commandResponseDbRepository.GetAll().Where(a => a.SourceTask == SourceTask.TaskCommand).ToList());
                 }
             }
             catch (Exception e)
@@ -396,9 +390,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             {
                 return null;
             }
-            // The result is looked up by the column OID without the ".{cameraNumber}" suffix that
-            // was added to the request.
-            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.4", null);
+            // The result is looked up by the same OID, with the ".{cameraNumber}" suffix that was
+            // added to the request.
+            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.4" + indexOID, null);
         }
 
         /// <summary>
@@ -412,15 +406,15 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
             snmpClient.CreatePdu(PduType.Get);
             // Same per-camera pattern as GetDisableDetection: the index suffix goes on the
-            // request, and the lookup below uses the bare column OID.
+            // request and on the lookup below.
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.5.2.1.6" + indexOID);
             var variables = snmpClient.Get();
             if (variables == null)
             {
                 return null;
             }
-            // Null here means either no reply at all or no value under the bare column key.
-            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.6", null);
+            // Null here means either no reply at all or no value under the requested key.
+            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.6" + indexOID, null);
         }
 
         /// <summary>
@@ -440,8 +434,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             {
                 return null;
             }
-            // The lookup key again omits the camera suffix used in the request.
-            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.8", null);
+            // The lookup key again carries the camera suffix used in the request.
+            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.8" + indexOID, null);
         }
 
         /// <summary>
@@ -461,7 +455,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             {
                 return null;
             }
-            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.2", null);
+            return variables.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.5.2.1.2" + indexOID, null);
         }
 
         /// <summary>

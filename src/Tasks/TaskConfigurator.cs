@@ -19,7 +19,6 @@ using Braroro.Elvovia.TC.Libs.Abstractions.Logging;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Libs.DataModels;
 using Braroro.Elvovia.TC.Libs.Messaging;
-using Braroro.Elvovia.TC.Libs.PubSub;
 using Braroro.Elvovia.TC.Libs.StatusMap;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Abstractions.Data;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Config;
@@ -67,8 +66,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         object locker = new object();
         /// <summary>
         /// Buffer of responses whose send returned false or threw. SendOrStoreCommandResponse
-        /// appends to it, and StoreCommandResponse walks it on every store tick, skipping UIds that
-        /// are already stored.
+        /// appends to it, and StoreCommandResponse writes it to the repository on every store tick
+        /// and empties it.
         /// </summary>
         private List<CommandResponse> commandResponseToStore = new List<CommandResponse>();
         #endregion
@@ -176,26 +175,15 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         }
 
         /// <summary>
-        /// Store timer callback. Each buffered response is skipped if the repository already has a
-        /// row with the same UId tagged SourceTask.TaskConfigurator; otherwise it is created with
-        /// its parameters serialized. Example: the buffer holds A and B and the repository already
-        /// has A, so only B is created on this tick.
+        /// Store timer callback. Each buffered response is created with its parameters serialized,
+        /// then the buffer is emptied. Example: the buffer holds A and B, so both are created on
+        /// this tick and the next tick creates nothing.
         /// </summary>
         private void StoreCommandResponse(object sender)
         {
             Logger.Info("Saving Command Response into DB.");
             foreach (CommandResponse commandResponse in commandResponseToStore)
             {
-                CommandResponse current = commandResponse;
-                // GetAll is called once per buffered response. The match needs both the UId and
-                // the source task, so a row with the same UId from another task does not block
-                // this one.
-                if (commandResponseDbRepository.GetAll()
-                    .Any(a => a.Uid == current.UId && a.SourceTask == SourceTask.TaskConfigurator))
-                {
-                    continue;
-                }
-
                 // Parameter values are arbitrary objects, so each is turned into a string with
                 // ObjectSerializer.Serialize. LoadStoredCommandResponseForResend reverses this
                 // with ObjectSerializer.Deserialize, so the two calls must stay paired.
@@ -209,8 +197,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     });
                 }
 
-                // The SourceTask.TaskConfigurator tag on the row is what both the duplicate check
-                // above and the reload filter use to find it.
+                // The SourceTask.TaskConfigurator tag on the row is what the reload filter and the
+                // delete after a resend use to find it.
                 commandResponseDbRepository.Create(new CommandResponseDb
                 {
                     Uid = commandResponse.UId,
@@ -221,6 +209,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 });
 
             }
+            commandResponseToStore.Clear();
         }
 
         /// <summary>
@@ -299,7 +288,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         Logger.Info("Command Response stored send. Deleting from DB.");
                         // Rows are removed only on this success path, after the send has returned
                         // true.
-                        commandResponseDbRepository.Delete(commandResponseDbRepository.GetAll().ToList());
+                        commandResponseDbRepository.Delete(commandResponseDbRepository.GetAll().Where(a => a.SourceTask == SourceTask.TaskConfigurator).ToList());
                     }
                 }
             }
@@ -410,7 +399,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             {
                 // Assigning the dynamic value to a string works for a string or null and throws
                 // for any other run-time type, such as a byte array.
-                manufacturer = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.3");
+                manufacturer = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.3"+moduleNumberParameterFormatted);
             }
             return manufacturer;
         }
@@ -428,7 +417,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                model = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.4");
+                model = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.4" + moduleNumberParameterFormatted);
             }
             return model;
         }
@@ -446,7 +435,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                moduleVersion = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.5");
+                moduleVersion = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.5" + moduleNumberParameterFormatted);
             }
             return moduleVersion;
         }
@@ -579,7 +568,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfClasses = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.3.1.2");
+                maximumNumberOfClasses = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.3.1.2"+sensorZoneNumberFormatted);
             }
             return maximumNumberOfClasses;
         }
@@ -630,7 +619,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                historicalSequenceNumber = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8");
+                historicalSequenceNumber = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8"+sensorZoneNumberFormatted);
             }
             return historicalSequenceNumber;
         }
@@ -648,7 +637,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                historicalSampleEndTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.3");
+                historicalSampleEndTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.3"+sensorZoneNumberFormatted);
             }
             return historicalSampleEndTime;
         }
@@ -666,7 +655,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneOptions = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.2");
+                zoneOptions = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.2"+sensorZoneNumberFormatted);
             }
             return zoneOptions;
         }
@@ -697,7 +686,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneOptionsStatus = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.3");
+                zoneOptionsStatus = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.3"+sensorZoneNumberFormatted);
             }
             return zoneOptionsStatus;
         }
@@ -714,7 +703,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneSamplePeriod = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.4");
+                sensorZoneSamplePeriod = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.4"+sensorZoneNumberFormatted);
             }
             return sensorZoneSamplePeriod;
         }
@@ -744,7 +733,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneLabel = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.5");
+                sensorZoneLabel = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.5"+sensorZoneNumberFormatted);
             }
             return sensorZoneLabel;
         }
@@ -774,7 +763,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneAndOperator = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.6");
+                sensorZoneAndOperator = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.6"+sensorZoneNumberFormatted);
             }
             return sensorZoneAndOperator;
         }
@@ -804,7 +793,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOrOperator = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.7");
+                sensorZoneOrOperator = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.7"+sensorZoneNumberFormatted);
             }
             return sensorZoneOrOperator;
         }
@@ -833,7 +822,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZonePairedZone = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.8");
+                sensorZonePairedZone = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.8"+sensorZoneNumberFormatted);
             }
             return sensorZonePairedZone;
         }
@@ -862,7 +851,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZonePairedZoneOptions = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.9");
+                sensorZonePairedZoneOptions = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.9"+sensorZoneNumberFormatted);
             }
             return sensorZonePairedZoneOptions;
         }
@@ -891,7 +880,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                SensorZonePairedZoneSpacing = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.10");
+                SensorZonePairedZoneSpacing = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted);
             }
             return SensorZonePairedZoneSpacing;
         }
@@ -920,7 +909,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneSpeedCorrectionFactor = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.11");
+                sensorZoneSpeedCorrectionFactor = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.11"+sensorZoneNumberFormatted);
             }
             return sensorZoneSpeedCorrectionFactor;
         }
@@ -949,7 +938,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneAvgVehicleLength = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.12");
+                sensorZoneAvgVehicleLength = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.12"+sensorZoneNumberFormatted);
             }
             return sensorZoneAvgVehicleLength;
         }
@@ -978,7 +967,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneLength = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.13");
+                sensorZoneLength = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.13"+sensorZoneNumberFormatted);
             }
             return sensorZoneLength;
         }
@@ -1008,7 +997,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneLoopLayout = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.4");
+                sensorZoneLoopLayout = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.4"+sensorZoneNumberFormatted);
             }
             return sensorZoneLoopLayout;
         }
@@ -1037,7 +1026,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneSensitivityMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.1");
+                zoneSensitivityMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.1"+sensorZoneNumberFormatted);
             }
             return zoneSensitivityMode;
         }
@@ -1066,7 +1055,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneSensitivity = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.2");
+                zoneSensitivity = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.2"+sensorZoneNumberFormatted);
             }
             return zoneSensitivity;
         }
@@ -1095,7 +1084,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneFrequencyRange = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.3");
+                zoneFrequencyRange = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.3"+sensorZoneNumberFormatted);
             }
             return zoneFrequencyRange;
         }
@@ -1125,7 +1114,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.1");
+                sensorZoneOutputMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.1"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputMode;
         }
@@ -1154,7 +1143,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneMaxPresenceTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.2");
+                sensorZoneMaxPresenceTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.2"+sensorZoneNumberFormatted);
             }
             return sensorZoneMaxPresenceTime;
         }
@@ -1184,7 +1173,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputDelayTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.3");
+                sensorZoneOutputDelayTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.3"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputDelayTime;
         }
@@ -1214,7 +1203,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputExtendTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.6");
+                sensorZoneOutputExtendTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.6"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputExtendTime;
         }
@@ -1243,7 +1232,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputDelayEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.5");
+                sensorZoneOutputDelayEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.5"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputDelayEnables;
         }
@@ -1272,7 +1261,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputExtendEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.8");
+                sensorZoneOutputExtendEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.8"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputExtendEnables;
         }
@@ -1301,7 +1290,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputDelayMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.4");
+                sensorZoneOutputDelayMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.4"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputDelayMode;
         }
@@ -1330,7 +1319,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputExtendMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.7");
+                sensorZoneOutputExtendMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.7"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputExtendMode;
         }
@@ -1359,7 +1348,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputSequenced = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.9");
+                sensorZoneOutputSequenced = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.9" + sensorZoneNumberFormatted);
             }
             return sensorZoneOutputSequenced;
         }
@@ -1388,7 +1377,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneNoActivityFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.15");
+                sensorZoneNoActivityFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.15"+sensorZoneNumberFormatted);
             }
             return sensorZoneNoActivityFaultTime;
         }
@@ -1417,7 +1406,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneMaxPresenceFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.16");
+                sensorZoneMaxPresenceFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.16"+sensorZoneNumberFormatted);
             }
             return sensorZoneMaxPresenceFaultTime;
         }
@@ -1446,7 +1435,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneErraticCountsFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.17");
+                sensorZoneErraticCountsFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.17"+sensorZoneNumberFormatted);
             }
             return sensorZoneErraticCountsFaultTime;
         }
@@ -1475,7 +1464,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneErraticCountsThreshold = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.18");
+                sensorZoneErraticCountsThreshold = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.18"+sensorZoneNumberFormatted);
             }
             return sensorZoneErraticCountsThreshold;
         }
@@ -1521,31 +1510,31 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         }
 
         /// <summary>
-        /// Per-output string read, indexed by output number rather than zone number, so output 4
+        /// Per-output integer read, indexed by output number rather than zone number, so output 4
         /// appends ".4".
         /// </summary>
-        private string GetOutputArmingMode(int outputNumber)
+        private int? GetOutputArmingMode(int outputNumber)
         {
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Get);
-            snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.6"+outputIndexFormatted);
-            string outputArmingEnables = null;
+            snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.7"+outputIndexFormatted);
+            int? outputArmingMode = null;
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputArmingEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.6");
+                outputArmingMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.7"+outputIndexFormatted);
             }
-            return outputArmingEnables;
+            return outputArmingMode;
         }
 
         /// <summary>
-        /// Per-output string Set on the same OID as GetOutputArmingMode.
+        /// Per-output integer Set on the same OID as GetOutputArmingMode.
         /// </summary>
-        private bool? SetOutputArmingMode(int outputNumber, string outputArmingEnables)
+        private bool? SetOutputArmingMode(int outputNumber, int outputArmingMode)
         {
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Set);
-            snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.6"+outputIndexFormatted, outputArmingEnables);
+            snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.7"+outputIndexFormatted, outputArmingMode);
             bool? setResult = snmpClient.Set();
             return setResult;
         }
@@ -1562,7 +1551,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputSensorZoneNumber = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.2");
+                outputSensorZoneNumber = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.2"+outputIndexFormatted);
             }
             return outputSensorZoneNumber;
         }
@@ -1591,7 +1580,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputFailsafeMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.3");
+                outputFailsafeMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.3"+outputIndexFormatted);
             }
             return outputFailsafeMode;
         }
@@ -1620,7 +1609,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputLabel = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.5");
+                outputLabel = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.5"+outputIndexFormatted);
             }
             return outputLabel;
         }
@@ -1650,7 +1639,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputArmingEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.6");
+                outputArmingEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.6"+outputIndexFormatted);
             }
             return outputArmingEnables;
         }
@@ -1679,7 +1668,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputModeStatus = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.4");
+                outputModeStatus = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.4"+outputIndexFormatted);
             }
             return outputModeStatus;
         }
