@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
+using Braroro.Elvovia.TC.Libs.MicroserviceChassis;
+using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter;
+using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Agent = TssAgent.TssAgent;
+using StubSnmpClient = Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient;
+
+namespace Ntcip1209AdapterTests
+{
+    /// <summary>
+    /// A TSS stand-in on a free loopback port, a temporary folder with the queues, the status map
+    /// and the database, and the service's host built by ServiceProgram from DependencyFactory.
+    /// </summary>
+    internal sealed class TestEnvironment : IDisposable
+    {
+        public const string Unit = "du-0001";
+        public const string Sensor = "1.3.6.1.4.1.1206.4.2.4.";
+
+        public readonly string Folder = Directory.CreateTempSubdirectory("ntcip1209").FullName;
+        public readonly Agent Agent = new Agent(Path.Combine(AppContext.BaseDirectory, "tss-data.txt"));
+        public readonly int TssPort;
+        public IHost Host;
+
+        public TestEnvironment()
+        {
+            TssPort = Agent.Start(0);
+            WriteStatusMap(TssPort, new[] { "class-car", "class-truck" }, 1, 2);
+        }
+
+        public string Queue(string name) => Path.Combine(Folder, "queues", name);
+
+        public string ConnectionString => $"Data Source={Path.Combine(Folder, "test.db")}";
+
+        /// <summary>One NTCIP 1209 unit on the given port, with a detector for each zone given.</summary>
+        public void WriteStatusMap(int port, string[] classifications, params int[] detectorZones)
+        {
+            var map = new
+            {
+                DetectionUnit = new[]
+                {
+                    new
+                    {
+                        Uid = Unit, Id = 1, ExternalId = "DU1",
+                        Parameters = new object[]
+                        {
+                            new { Key = "PROTOCOL_TYPE", Value = "NTCIP_1209" },
+                            new { Key = "IP_ADDRESS", Value = "127.0.0.1" },
+                            new { Key = "SNMP_PORT", Value = port.ToString() }
+                        },
+                        MeasurementClassifications = classifications
+                    }
+                },
+                TrafficDetector = detectorZones.Select(zone => new
+                {
+                    Uid = $"det-{zone}", Id = 10 + zone, ExternalId = $"DU1-{zone}", Code = zone.ToString(),
+                    Parameters = new object[] { new { Key = "DetectionUnitId", Value = 1 } }
+                }).ToArray()
+            };
+            File.WriteAllText(Path.Combine(Folder, "statusmap.json"), JsonConvert.SerializeObject(map));
+        }
+
+        /// <summary>Builds and starts the host; every task is disabled unless a setting enables it.</summary>
+        public IHost StartHost(params string[] settings)
+        {
+            var args = new List<string>
+            {
+                $"--Stubs:QueueRoot={Path.Combine(Folder, "queues")}",
+                $"--Stubs:StatusMapFile={Path.Combine(Folder, "statusmap.json")}",
+                $"--ConnectionStrings:Ntcip1209Adapter={ConnectionString}",
+                "--SnmpClientCircuitBreaker:MaxNumberOfTries=1"
+            };
+            foreach (var task in new[] { "TaskDiagnostic", "TaskAlarm", "TaskCollectDataFromTSS", "TaskAssetsAlignment" })
+            {
+                args.Add($"--{task}:Enabled=false");
+                args.Add($"--{task}:Timer:Interval=1");
+            }
+            foreach (var task in new[] { "TaskCommand", "TaskConfigurator", "TaskCollectDataFromTSS" })
+            {
+                args.Add($"--{task}:Enabled=false");
+                args.Add($"--{task}:StoreTimerInterval=1");
+                args.Add($"--{task}:RecoveryTimerInterval=1");
+            }
+            args.AddRange(settings);
+            Host = ServiceProgram.CreateHost(DependencyFactory.Instance, args.ToArray());
+            Host.Start();
+            return Host;
+        }
+
+        /// <summary>Waits until the queue's folder holds the count of messages, and returns them.</summary>
+        public List<JObject> WaitForMessages(string queue, int count, int seconds = 20)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
+            string[] files;
+            do
+            {
+                Thread.Sleep(200);
+                files = Directory.Exists(Queue(queue)) ? Directory.GetFiles(Queue(queue), "*.json").OrderBy(f => f).ToArray() : new string[0];
+            }
+            while (files.Length < count && DateTime.UtcNow < deadline);
+            return files.Select(f => JObject.Parse(File.ReadAllText(f))).ToList();
+        }
+
+        public void Drop(string queue, object message) =>
+            File.WriteAllText(Path.Combine(Queue(queue), $"{Guid.NewGuid():N}.json"), JsonConvert.SerializeObject(message));
+
+        /// <summary>The service's SNMP client, as the host builds it, set up for the TSS stand-in.</summary>
+        public SnmpClientExtension Client(SnmpVersion version = SnmpVersion.Ver2, int? port = null)
+        {
+            var client = (SnmpClientExtension)(Host ?? StartHost()).Services.GetRequiredService<ISnmpClientNtcip1209>();
+            client.SetConfig(new SnmpClientConfiguration { Host = "127.0.0.1", Port = port ?? TssPort, Community = "public", Version = version });
+            return client;
+        }
+
+        /// <summary>Stores a value in the TSS stand-in over SNMP.</summary>
+        public void SetOnTss(string oid, object value)
+        {
+            var client = new StubSnmpClient();
+            client.SetConfig(new SnmpClientConfiguration { Host = "127.0.0.1", Port = TssPort, Community = "public", Version = SnmpVersion.Ver2 });
+            client.CreatePdu(PduType.Set);
+            client.AddVariable(oid, value);
+            if (client.Set() != true)
+            {
+                throw new InvalidOperationException($"TSS stand-in refused {oid}");
+            }
+        }
+
+        public static int FreeTcpPort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            if (Host != null)
+            {
+                Host.StopAsync().Wait();
+                Host.Dispose();
+            }
+            Agent.Dispose();
+            Microsoft.Data.Sqlite.SqliteConnection.ClearAllPools();
+            Directory.Delete(Folder, true);
+        }
+    }
+}
