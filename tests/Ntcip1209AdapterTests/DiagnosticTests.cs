@@ -56,27 +56,13 @@ namespace Ntcip1209AdapterTests
             var host = env.StartHost("--TaskDiagnostic:Enabled=true");
             var alarms = host.Services.GetRequiredService<IAlarmService>();
 
-            var faulty = WaitForAlarm(alarms, a => a.Description != null);
+            var faulty = TestEnvironment.WaitForAlarm(alarms, a => a.Description != null);
             Assert.Equal("Hardware fault", faulty.Description);
             Assert.Null(faulty.EndTime);
             Assert.Equal(Error, StatusOf(env.WaitForMessages("DiagnosticStatus", 1)[0]));
 
             env.SetOnTss(TestEnvironment.Sensor + "1.2.0", 4);
-            Assert.NotNull(WaitForAlarm(alarms, a => a.EndTime != null).EndTime);
-        }
-
-        private static AlarmDb WaitForAlarm(IAlarmService alarms, System.Func<AlarmDb, bool> condition)
-        {
-            for (var i = 0; i < 100; i++)
-            {
-                var alarm = alarms.GetAllCurrentAlarms().Select(a => a.Item2).FirstOrDefault(condition);
-                if (alarm != null)
-                {
-                    return alarm;
-                }
-                Thread.Sleep(100);
-            }
-            return null;
+            Assert.NotNull(TestEnvironment.WaitForAlarm(alarms, a => a.EndTime != null).EndTime);
         }
     }
 }

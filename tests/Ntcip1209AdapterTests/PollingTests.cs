@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Abstractions.Data;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Data.Models;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.WorkerService;
@@ -16,7 +17,7 @@ namespace Ntcip1209AdapterTests
     public class AlarmTests
     {
         [Fact]
-        public void CurrentAlarmsArePostedPerUnitAndARefusedPostIsNotFatal()
+        public async Task CurrentAlarmsArePostedPerUnitAndARefusedPostIsNotFatal()
         {
             using var env = new TestEnvironment();
             var port = TestEnvironment.FreeTcpPort();
@@ -28,10 +29,10 @@ namespace Ntcip1209AdapterTests
             alarms.SetAlarm("du-a", AlarmType.Diagnostic, new AlarmDb { AssociatedAsset = "du-a", Code = "DIAGNOSTIC", Description = "Hardware fault" });
             alarms.SetAlarm("du-a", AlarmType.CollectMeasures, new AlarmDb { AssociatedAsset = "du-a", Code = "MEASUREMENT", EndTime = new DateTime(2026, 1, 2, 3, 4, 5, DateTimeKind.Utc) });
 
-            var refused = listener.GetContextAsync().Result;
+            var refused = await listener.GetContextAsync();
             refused.Response.StatusCode = 500;
             refused.Response.Close();
-            var posted = listener.GetContextAsync().Result;
+            var posted = await listener.GetContextAsync();
             var body = JObject.Parse(new StreamReader(posted.Request.InputStream, Encoding.UTF8).ReadToEnd());
             posted.Response.Close();
 
@@ -83,9 +84,9 @@ namespace Ntcip1209AdapterTests
             var host = env.StartHost("--TaskCollectDataFromTSS:Enabled=true");
             var alarms = host.Services.GetRequiredService<IAlarmService>();
 
-            Assert.Null(WaitForAlarm(alarms, a => a.EndTime == null).EndTime);
+            Assert.Null(TestEnvironment.WaitForAlarm(alarms, a => a.EndTime == null).EndTime);
             env.WriteStatusMap(env.TssPort, new[] { "class-car", "class-truck" }, 1, 2);
-            Assert.NotNull(WaitForAlarm(alarms, a => a.EndTime != null));
+            Assert.NotNull(TestEnvironment.WaitForAlarm(alarms, a => a.EndTime != null));
             Assert.Equal("MEASUREMENT", alarms.GetAllCurrentAlarms().Single().Item2.Code);
         }
 
@@ -103,20 +104,6 @@ namespace Ntcip1209AdapterTests
             var raw = resent["Items"].Single(m => (string)m["AssociatedAsset"] == "det-2" && m["Classifications"].Any());
             var volume = raw["Classifications"][0]["Samples"].Single(s => (int)s["Type"]["Type"] == 0)["Value"];
             Assert.Equal(BitConverter.GetBytes(2.0), Convert.FromBase64String((string)volume));
-        }
-
-        private static AlarmDb WaitForAlarm(IAlarmService alarms, Func<AlarmDb, bool> condition)
-        {
-            for (var i = 0; i < 100; i++)
-            {
-                var alarm = alarms.GetAllCurrentAlarms().Select(a => a.Item2).FirstOrDefault(condition);
-                if (alarm != null)
-                {
-                    return alarm;
-                }
-                Thread.Sleep(100);
-            }
-            return null;
         }
     }
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
 using Xunit;
@@ -116,14 +117,14 @@ namespace Ntcip1209AdapterTests
         }
 
         [Fact]
-        public void AnImageBuildIsStartedAndAFinishedOneCancelled()
+        public async Task AnImageBuildIsStartedAndAFinishedOneCancelled()
         {
             using var env = new TestEnvironment();
             var client = env.Client();
             env.SetOnTss(Sensor + "1.7.0", 1);
 
             Assert.Equal(1, client.SetTheBuildImageParameter(2, new ImageData { ImageZoneNumber = 2, ImageType = 3, ImageFormat = 2, ImageQuality = 60 }));
-            var image = client.ImageDataGetTableAsync(2, 2).Result.Single();
+            var image = (await client.ImageDataGetTableAsync(2, 2)).Single();
             Assert.Equal((3, 2, 60), (image.ImageType, image.ImageFormat, image.ImageQuality));
             Assert.Null(client.SetCancelBuildInProgress(2));
 
@@ -132,31 +133,31 @@ namespace Ntcip1209AdapterTests
         }
 
         [Fact]
-        public void TableReadersSliceTheWholeTableByRange()
+        public async Task TableReadersSliceTheWholeTableByRange()
         {
             using var env = new TestEnvironment();
             var client = env.Client();
             env.SetOnTss(Sensor + "2.2.1.5.1", new byte[] { 0x41, 0 });
             env.SetOnTss(Sensor + "2.2.1.5.2", new byte[] { 0x42, 0 });
 
-            Assert.Equal(new[] { 2 }, client.SensorZoneGetTableAsync(2, 5).Result.Select(z => z.SensorZoneNumber));
-            Assert.Equal(new[] { 1, 2 }, client.DataCollectionGetTableAsync(1, 2).Result.Select(d => d.SensorZoneNumber));
-            Assert.Equal(200, client.DataCollectionPercentOccupancyGetAsync(1).Result);
-            Assert.Equal(450, client.DataCollectionSpeedDataGetAsync(2).Result);
-            Assert.Equal(4, client.DataCollectionVolumeDataGetAsync(2).Result);
-            Assert.Equal(new[] { 14 }, client.DataBufferTableAsync(1, 1).Result.Select(d => d.VolumeDataBuffer));
-            Assert.Equal(2, client.LoopSensorSetupZoneFrequencyRangeGetAsync(1).Result);
-            Assert.Equal(120, client.LoopSystemStatusZoneInductanceGetAsync(2).Result);
-            Assert.Equal(1, client.LoopOutputConditioningGetAsync(2).Result.ZoneOutputMode);
-            Assert.Equal(0, client.LoopOutputConditioningZoneOutputDelayTimeGetAsync(1).Result);
-            Assert.Equal(0, client.LoopOutputConditioningZoneOutputExtendTimeGetAsync(1).Result);
-            Assert.Equal(2, client.OutputConditioningGetTableAsync(1, 2).Result.Length);
-            Assert.Equal(new[] { 2 }, client.OutputConfigurationGetTableAsync(2, 2).Result.Select(o => o.OutputSensorZoneNumber));
-            Assert.Equal(new[] { 1 }, client.OutputGroupGetTableAsync(1, 1).Result.Select(g => g.OutputGroupNumber));
-            Assert.Equal(new[] { 1 }, client.ImageDataGetTableAsync(1, 1).Result.Select(i => i.ImageZoneNumber));
-            Assert.Equal(2, client.SampleDataGetTableAsync(2, 2).Result.Length);
-            Assert.Equal(4, client.ZoneClassGetTableAsync(1, 2).Result.Length);
-            Assert.Equal(new[] { 2 }, client.ZoneSequenceGetTableAsync(1, 1).Result.Select(z => z.NumSensorZoneClass));
+            Assert.Equal(new[] { 2 }, (await client.SensorZoneGetTableAsync(2, 5)).Select(z => z.SensorZoneNumber));
+            Assert.Equal(new[] { 1, 2 }, (await client.DataCollectionGetTableAsync(1, 2)).Select(d => d.SensorZoneNumber));
+            Assert.Equal(200, (await client.DataCollectionPercentOccupancyGetAsync(1)));
+            Assert.Equal(450, (await client.DataCollectionSpeedDataGetAsync(2)));
+            Assert.Equal(4, (await client.DataCollectionVolumeDataGetAsync(2)));
+            Assert.Equal(new[] { 14 }, (await client.DataBufferTableAsync(1, 1)).Select(d => d.VolumeDataBuffer));
+            Assert.Equal(2, (await client.LoopSensorSetupZoneFrequencyRangeGetAsync(1)));
+            Assert.Equal(120, (await client.LoopSystemStatusZoneInductanceGetAsync(2)));
+            Assert.Equal(1, (await client.LoopOutputConditioningGetAsync(2)).ZoneOutputMode);
+            Assert.Equal(0, (await client.LoopOutputConditioningZoneOutputDelayTimeGetAsync(1)));
+            Assert.Equal(0, (await client.LoopOutputConditioningZoneOutputExtendTimeGetAsync(1)));
+            Assert.Equal(2, (await client.OutputConditioningGetTableAsync(1, 2)).Length);
+            Assert.Equal(new[] { 2 }, (await client.OutputConfigurationGetTableAsync(2, 2)).Select(o => o.OutputSensorZoneNumber));
+            Assert.Equal(new[] { 1 }, (await client.OutputGroupGetTableAsync(1, 1)).Select(g => g.OutputGroupNumber));
+            Assert.Equal(new[] { 1 }, (await client.ImageDataGetTableAsync(1, 1)).Select(i => i.ImageZoneNumber));
+            Assert.Equal(2, (await client.SampleDataGetTableAsync(2, 2)).Length);
+            Assert.Equal(4, (await client.ZoneClassGetTableAsync(1, 2)).Length);
+            Assert.Equal(new[] { 2 }, (await client.ZoneSequenceGetTableAsync(1, 1)).Select(z => z.NumSensorZoneClass));
         }
 
         [Fact]

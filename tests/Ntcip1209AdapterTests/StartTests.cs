@@ -11,7 +11,7 @@ namespace Ntcip1209AdapterTests
     public class StartTests
     {
         [Fact]
-        public void TheHostStartsTheSixTasks()
+        public async Task TheHostStartsTheSixTasks()
         {
             using var env = new TestEnvironment();
             var omniaPort = TestEnvironment.FreeTcpPort();
@@ -37,8 +37,8 @@ namespace Ntcip1209AdapterTests
             Assert.NotEmpty(env.WaitForMessages("AssetRequests", 1));
             Assert.NotEmpty(env.WaitForMessages("CommandResponses", 1));
             Assert.NotEmpty(env.WaitForMessages("ConfiguratorResponses", 1));
-            Assert.True(Task.WaitAny(new Task[] { post }, 20000) == 0, "no alarm post reached the central server");
-            post.Result.Response.Close();
+            Assert.True(await Task.WhenAny(post, Task.Delay(20000)) == post, "no alarm post reached the central server");
+            (await post).Response.Close();
         }
     }
 }

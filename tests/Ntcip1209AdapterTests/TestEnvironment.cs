@@ -8,7 +8,9 @@ using System.Threading;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Libs.MicroserviceChassis;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter;
+using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Data.Models;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp;
+using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.WorkerService;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Newtonsoft.Json;
@@ -109,6 +111,21 @@ namespace Ntcip1209AdapterTests
             }
             while (files.Length < count && DateTime.UtcNow < deadline);
             return files.Select(f => JObject.Parse(File.ReadAllText(f))).ToList();
+        }
+
+        /// <summary>Waits for a current alarm that meets the condition; null after ten seconds.</summary>
+        public static AlarmDb WaitForAlarm(IAlarmService alarms, Func<AlarmDb, bool> condition)
+        {
+            for (var i = 0; i < 100; i++)
+            {
+                var alarm = alarms.GetAllCurrentAlarms().Select(a => a.Item2).FirstOrDefault(condition);
+                if (alarm != null)
+                {
+                    return alarm;
+                }
+                Thread.Sleep(100);
+            }
+            return null;
         }
 
         public void Drop(string queue, object message) =>
