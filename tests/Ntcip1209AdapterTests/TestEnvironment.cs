@@ -82,14 +82,10 @@ namespace Ntcip1209AdapterTests
                 $"--ConnectionStrings:Ntcip1209Adapter={ConnectionString}",
                 "--SnmpClientCircuitBreaker:MaxNumberOfTries=1"
             };
-            foreach (var task in new[] { "TaskDiagnostic", "TaskAlarm", "TaskCollectDataFromTSS", "TaskAssetsAlignment" })
+            foreach (var task in new[] { "TaskDiagnostic", "TaskAlarm", "TaskCollectDataFromTSS", "TaskAssetsAlignment", "TaskCommand", "TaskConfigurator" })
             {
                 args.Add($"--{task}:Enabled=false");
                 args.Add($"--{task}:Timer:Interval=1");
-            }
-            foreach (var task in new[] { "TaskCommand", "TaskConfigurator", "TaskCollectDataFromTSS" })
-            {
-                args.Add($"--{task}:Enabled=false");
                 args.Add($"--{task}:StoreTimerInterval=1");
                 args.Add($"--{task}:RecoveryTimerInterval=1");
             }

@@ -180,20 +180,9 @@ namespace Braroro.Elvovia.TC.Libs.Messaging
 
         private void Deliver(string file)
         {
-            // Claims the file by renaming it, so another broker on the same folder cannot take it too.
-            var claimed = file + "." + Guid.NewGuid().ToString("N") + ".taken";
             try
             {
-                File.Move(file, claimed);
-            }
-            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
-            {
-                return;
-            }
-
-            try
-            {
-                var text = File.ReadAllText(claimed);
+                var text = File.ReadAllText(file);
                 MessageReceived?.Invoke(this, new MessageEventArgs { Message = text });
             }
             catch (Exception e)
@@ -203,7 +192,7 @@ namespace Braroro.Elvovia.TC.Libs.Messaging
             }
             finally
             {
-                TryDelete(claimed);
+                TryDelete(file);
             }
         }
 
