@@ -121,7 +121,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             var response = Get();
             object result = null;
             response?.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.11.0", out result);
-            return (byte[])result;
+            return (byte[])(dynamic)result;
         }
 
         public bool? ConfigureSensorZoneOutputConditioning(List<OutputConditioningEntry> values)

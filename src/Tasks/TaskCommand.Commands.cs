@@ -22,6 +22,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         private object RunHelper(string name, Func<string, object> parameter)
         {
             int Int(string key) => Convert.ToInt32(parameter(key));
+            string Text(string key) => Convert.ToString(parameter(key));
 
             return name switch
             {
@@ -30,7 +31,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 nameof(GetBaselineImageStatus) => GetBaselineImageStatus(Int("cameraNumber")),
                 nameof(GetCameraImageFormatsSupported) => GetCameraImageFormatsSupported(Int("cameraNumber")),
                 nameof(GetCameraNameLabel) => GetCameraNameLabel(Int("cameraNumber")),
-                nameof(SetCameraNameLabel) => SetCameraNameLabel(Int("cameraNumber"), Int("cameraNameLabel")),
+                nameof(SetCameraNameLabel) => SetCameraNameLabel(Int("cameraNumber"), Text("cameraNameLabel")),
                 nameof(GetMaximumCameraCount) => GetMaximumCameraCount(),
                 nameof(SetImageZoneNumber) => SetImageZoneNumber(Int("imageZoneNumber")),
                 nameof(GetImageZoneNumber) => GetImageZoneNumber(),

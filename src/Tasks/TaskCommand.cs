@@ -464,7 +464,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         /// <param name="cameraNumber"></param>
         /// <param name="cameraNameLabel"></param>
         /// <returns></returns>
-        private bool? SetCameraNameLabel(int cameraNumber, int cameraNameLabel)
+        private bool? SetCameraNameLabel(int cameraNumber, string cameraNameLabel)
         {
             string indexOID = string.Format(".{0}", cameraNumber);
 

@@ -37,6 +37,7 @@ namespace Ntcip1209AdapterTests
         {
             using var env = new TestEnvironment();
             env.StartHost("--TaskConfigurator:Enabled=true");
+            env.SetOnTss(TestEnvironment.Sensor + "1.5.1.2.1", new byte[] { 0x81 });
 
             var responses = Answer(env, "ConfiguratorIn", "ConfiguratorResponses",
                 Command("DetermineSensorTechnology"),
@@ -46,10 +47,13 @@ namespace Ntcip1209AdapterTests
                 Command("SetZoneLabel", ("sensorZoneNumber", 1), ("sensorZoneLabel", "North lane")),
                 Command("GetZoneLabel", ("sensorZoneNumber", 1)),
                 Command("GetOutputLabel", ("outputNumber", 2)),
-                Command("GetOutputArmingMode", ("outputNumber", 1)));
+                Command("GetOutputArmingMode", ("outputNumber", 1)),
+                Command("GetZoneOptions", ("sensorZoneNumber", 1)),
+                Command("SetZoneOptions", ("sensorZoneNumber", 1), ("sensorZoneOptions", "\u0081")),
+                Command("GetZoneOptions", ("sensorZoneNumber", 1)));
 
             Assert.All(responses, r => Assert.Equal(Success, (int)r["Status"]));
-            Assert.Equal(new object[] { 2L, "Acme Sensors", 2L, "Zone 1", true, "North lane", "Output 2", 1L }, responses.Select(ValueOf));
+            Assert.Equal(new object[] { 2L, "Acme Sensors", 2L, "Zone 1", true, "North lane", "Output 2", 1L, "\u0081", true, "\u0081" }, responses.Select(ValueOf));
         }
 
         [Fact]
@@ -64,10 +68,12 @@ namespace Ntcip1209AdapterTests
                 Command("SetDisableDetection", ("cameraNumber", 1), ("cameraDetectionState", 1)),
                 Command("GetDisableDetection", ("cameraNumber", 1)),
                 Command("SetDaylightSavingTimeMode", ("globalDaylightSaving", 2)),
-                Command("GetDaylightSavingTimeMode"));
+                Command("GetDaylightSavingTimeMode"),
+                Command("SetCameraNameLabel", ("cameraNumber", 1), ("cameraNameLabel", "Nordkamera")),
+                Command("GetCameraNameLabel", ("cameraNumber", 1)));
 
             Assert.All(responses, r => Assert.Equal(Success, (int)r["Status"]));
-            Assert.Equal(new object[] { 1L, "Camera 1", true, 1L, true, 2L }, responses.Select(ValueOf));
+            Assert.Equal(new object[] { 1L, "Camera 1", true, 1L, true, 2L, true, "Nordkamera" }, responses.Select(ValueOf));
         }
 
         [Fact]

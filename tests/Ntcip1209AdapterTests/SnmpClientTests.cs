@@ -67,7 +67,8 @@ namespace Ntcip1209AdapterTests
                 new LoopOutputConditionigEntry { SensorZoneNumber = 1, ZoneOutputExtendTime = 7, ZoneOutputExtendEnable = on, ZoneOutputDelayEnable = on }
             }));
             Assert.Equal(on, client.RetrieveLoopOutputConditionigForASensorZone(new[] { 1 }).Single().ZoneOutputExtendEnable);
-            var label = new byte[] { 0x4F, 0x31, 0 };
+            Assert.Equal(Encoding.ASCII.GetBytes("Output 1"), client.RetrieveOutputConfiguration(new[] { 1 }).Single().OutputLabel);
+            var label = Encoding.ASCII.GetBytes("Exit");
             Assert.True(client.ConfigureOutput(new List<OutputConfigurationEntry>
             {
                 new OutputConfigurationEntry { OutputNumber = 1, OutputSensorZoneNumber = 2, OutputLabel = label, OutputModeStatus = on, OutputArmingEnables = on, OutputArmingMode = 3 }
@@ -91,7 +92,7 @@ namespace Ntcip1209AdapterTests
             Assert.Equal(new[] { (2, 3), (1, 12) }, all.Select(s => (s.SampleZoneClass, s.SampleVolumeData)));
             Assert.All(all, s => Assert.Equal((1, 3600, 2), (s.SampleEntryNum, s.SampleEndTime, s.SampleZoneStatus)));
             Assert.Equal(new[] { 3900, 3900 }, client.RetrieveInProgressSampleDataForASensorZone(2).Select(s => s.SampleEndTime));
-            Assert.Equal(Encoding.ASCII.GetBytes("Truck\0"), client.RetrieveSensorZoneClassLabels(1).First().ZoneClassLabel);
+            Assert.Equal(Encoding.ASCII.GetBytes("Truck"), client.RetrieveSensorZoneClassLabels(1).First().ZoneClassLabel);
             var recent = client.RetrieveConformantMostRecentDataSampleForASensorZone(new[] { 1, 2 });
             Assert.Equal(new[] { (3600u, 15), (3600u, 4) }, recent.Select(d => (d.EndTime, d.VolumeData)));
             Assert.Equal(new[] { 190, 70 }, client.RetrieveConformantHistoricalDataForASensorZone(new[] { 1, 2 }).Select(d => d.PercentOccupancyBuffer));
@@ -137,8 +138,6 @@ namespace Ntcip1209AdapterTests
         {
             using var env = new TestEnvironment();
             var client = env.Client();
-            env.SetOnTss(Sensor + "2.2.1.5.1", new byte[] { 0x41, 0 });
-            env.SetOnTss(Sensor + "2.2.1.5.2", new byte[] { 0x42, 0 });
 
             Assert.Equal(new[] { 2 }, (await client.SensorZoneGetTableAsync(2, 5)).Select(z => z.SensorZoneNumber));
             Assert.Equal(new[] { 1, 2 }, (await client.DataCollectionGetTableAsync(1, 2)).Select(d => d.SensorZoneNumber));

@@ -162,7 +162,11 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
                 default:
                     if (value.Value is string text)
                     {
-                        return Encoding.UTF8.GetBytes(text);
+                        return Encoding.Latin1.GetBytes(text);
+                    }
+                    if (value.Value is OctetStringValue octets)
+                    {
+                        return octets;
                     }
                     return (byte[])value.Value ?? new byte[0];
             }
@@ -179,14 +183,7 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
                 case TimeTicks:
                     return (uint)DecodeInteger(content);
                 case OctetString:
-                    foreach (byte b in content)
-                    {
-                        if (b < 0x20 || b > 0x7E)
-                        {
-                            return content;
-                        }
-                    }
-                    return content.Length > 0 ? Encoding.ASCII.GetString(content) : (object)content;
+                    return new OctetStringValue(content);
                 case ObjectIdentifier:
                     return DecodeOid(content);
                 case Null:
