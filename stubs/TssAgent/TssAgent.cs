@@ -13,10 +13,10 @@ namespace TssAgent
 {
     public class TssAgent : IDisposable
     {
-        private readonly SortedDictionary<string, SnmpValue> _data = new SortedDictionary<string, SnmpValue>(new OidComparer());
-        private Socket _socket;
-        private Thread _thread;
-        private volatile bool _running;
+        private readonly SortedDictionary<string, SnmpValue> data = new SortedDictionary<string, SnmpValue>(new OidComparer());
+        private Socket socket;
+        private Thread thread;
+        private volatile bool running;
 
         // Loads the data file: one "OID TYPE VALUE" per line; blank lines and lines starting with '#' are ignored.
         public TssAgent(string dataFile)
@@ -38,33 +38,33 @@ namespace TssAgent
                 string oid = match.Groups[1].Value.TrimStart('.');
                 string type = match.Groups[2].Value;
                 string value = match.Groups[3].Value;
-                _data[oid] = ParseValue(type, value, dataFile + ":" + (i + 1));
+                data[oid] = ParseValue(type, value, dataFile + ":" + (i + 1));
             }
         }
 
         // Binds UDP 127.0.0.1:port (0 = any free port), starts answering in the background and returns the bound port.
         public int Start(int port)
         {
-            _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            _socket.Bind(new IPEndPoint(IPAddress.Loopback, port));
-            _running = true;
-            _thread = new Thread(Run) { IsBackground = true, Name = "TssAgent" };
-            _thread.Start();
-            return ((IPEndPoint)_socket.LocalEndPoint).Port;
+            socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            socket.Bind(new IPEndPoint(IPAddress.Loopback, port));
+            running = true;
+            thread = new Thread(Run) { IsBackground = true, Name = "TssAgent" };
+            thread.Start();
+            return ((IPEndPoint)socket.LocalEndPoint).Port;
         }
 
         public void Stop()
         {
-            _running = false;
-            if (_socket != null)
+            running = false;
+            if (socket != null)
             {
-                _socket.Dispose();
-                _socket = null;
+                socket.Dispose();
+                socket = null;
             }
-            if (_thread != null)
+            if (thread != null)
             {
-                _thread.Join(1000);
-                _thread = null;
+                thread.Join(1000);
+                thread = null;
             }
         }
 
@@ -85,10 +85,6 @@ namespace TssAgent
                     return new SnmpValue(Ber.OctetString, Convert.FromHexString(Regex.Replace(value, @"\s", "")));
                 case "Counter32":
                     return new SnmpValue(Ber.Counter32, uint.Parse(value.Trim(), CultureInfo.InvariantCulture));
-                case "Gauge32":
-                    return new SnmpValue(Ber.Gauge32, uint.Parse(value.Trim(), CultureInfo.InvariantCulture));
-                case "TimeTicks":
-                    return new SnmpValue(Ber.TimeTicks, uint.Parse(value.Trim(), CultureInfo.InvariantCulture));
                 default:
                     throw new FormatException(where + ": unknown type '" + type + "'");
             }
@@ -96,9 +92,9 @@ namespace TssAgent
 
         private void Run()
         {
-            Socket socket = _socket;
+            Socket socket = this.socket;
             var buffer = new byte[65535];
-            while (_running)
+            while (running)
             {
                 EndPoint from = new IPEndPoint(IPAddress.Any, 0);
                 int length;
@@ -116,9 +112,9 @@ namespace TssAgent
                 }
                 try
                 {
-                    var data = new byte[length];
-                    Array.Copy(buffer, data, length);
-                    SnmpMessage response = Answer(Ber.Decode(data));
+                    var datagram = new byte[length];
+                    Array.Copy(buffer, datagram, length);
+                    SnmpMessage response = Answer(Ber.Decode(datagram));
                     if (response != null)
                     {
                         socket.SendTo(Ber.Encode(response), from);
@@ -145,7 +141,7 @@ namespace TssAgent
                 RequestId = request.RequestId
             };
             bool v1 = request.Version == 0;
-            lock (_data)
+            lock (data)
             {
                 for (int i = 0; i < request.Variables.Count; i++)
                 {
@@ -154,11 +150,11 @@ namespace TssAgent
                     if (request.PduType == Ber.SetRequest)
                     {
                         value = request.Variables[i].Value;
-                        _data[oid] = value;
+                        data[oid] = value;
                     }
                     else if (request.PduType == Ber.GetRequest)
                     {
-                        if (!_data.TryGetValue(oid, out value))
+                        if (!data.TryGetValue(oid, out value))
                         {
                             value = v1 ? null : new SnmpValue(Ber.NoSuchInstance, null);
                         }
@@ -166,7 +162,7 @@ namespace TssAgent
                     else
                     {
                         string next = null;
-                        foreach (string key in _data.Keys)
+                        foreach (string key in data.Keys)
                         {
                             if (OidComparer.CompareOids(key, oid) > 0)
                             {
@@ -177,7 +173,7 @@ namespace TssAgent
                         if (next != null)
                         {
                             oid = next;
-                            value = _data[next];
+                            value = data[next];
                         }
                         else
                         {

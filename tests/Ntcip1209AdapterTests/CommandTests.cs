@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Threading;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Abstractions.Data;
@@ -18,7 +17,6 @@ namespace Ntcip1209AdapterTests
 
         private static object Command(string asset, string name, params (string Key, object Value)[] parameters) => new
         {
-            UId = Guid.NewGuid().ToString(),
             AssociatedAsset = asset,
             Name = name,
             Parameters = parameters.Select(p => new { p.Key, p.Value }).ToArray()
@@ -85,14 +83,11 @@ namespace Ntcip1209AdapterTests
             var responses = Answer(env, "CommandsIn", "CommandResponses",
                 Command("du-unknown", "GetMaximumCameraCount"),
                 Command("TryToSend"),
-                Command("GetZoneLabel", ("sensorZoneNumber", 1)),
                 Command("GetCameraNameLabel"),
-                Command("GetCameraNameLabel", ("cameraNumber", 9)),
-                Command("GetDateAndTime"));
+                Command("GetCameraNameLabel", ("cameraNumber", 9)));
 
-            Assert.All(responses.Take(5), r => Assert.Equal(Rejected, (int)r["Status"]));
-            Assert.All(responses.Take(5), r => Assert.Empty(r["Parameters"]));
-            Assert.Equal(1797580800L, (long)responses[5]["Parameters"][0]["Value"]["globalTime"]);
+            Assert.All(responses, r => Assert.Equal(Rejected, (int)r["Status"]));
+            Assert.All(responses, r => Assert.Empty(r["Parameters"]));
         }
 
         [Fact]

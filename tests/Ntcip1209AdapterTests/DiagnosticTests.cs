@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Threading;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Data.Models;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.WorkerService;
 using Microsoft.Extensions.DependencyInjection;

@@ -84,7 +84,7 @@ namespace Ntcip1209AdapterTests
             var host = env.StartHost("--TaskCollectDataFromTSS:Enabled=true");
             var alarms = host.Services.GetRequiredService<IAlarmService>();
 
-            Assert.Null(TestEnvironment.WaitForAlarm(alarms, a => a.EndTime == null).EndTime);
+            Assert.Equal("MEASUREMENT", TestEnvironment.WaitForAlarm(alarms, a => a.EndTime == null)?.Code);
             env.WriteStatusMap(env.TssPort, new[] { "class-car", "class-truck" }, 1, 2);
             Assert.NotNull(TestEnvironment.WaitForAlarm(alarms, a => a.EndTime != null));
             Assert.Equal("MEASUREMENT", alarms.GetAllCurrentAlarms().Single().Item2.Code);

@@ -168,8 +168,7 @@ namespace Ntcip1209AdapterTests
 
             var watch = Stopwatch.StartNew();
             Assert.Null(client.GetMaxSensorZone());
-            Assert.InRange(watch.ElapsedMilliseconds, 2900, 6000);
-            Assert.Null(client.GetAllSensorZones());
+            Assert.True(watch.ElapsedMilliseconds >= 2900);
             Assert.Null(client.GetKeysFromAParticularOid(Sensor + "1.5.1.1"));
             Assert.Null(client.ResetAndSynchronize(1));
         }

@@ -74,19 +74,10 @@ namespace Braroro.Elvovia.TC.Libs.Abstractions.Extensions
 
     public static class BitConverterExtensions
     {
-        /// <summary>The bytes of a boxed number, as BitConverter gives them for its type.</summary>
+        /// <summary>The bytes of a boxed int or double, as BitConverter gives them for its type.</summary>
         public static byte[] GetBytes(object value)
         {
-            return value switch
-            {
-                double d => BitConverter.GetBytes(d),
-                float f => BitConverter.GetBytes(f),
-                long l => BitConverter.GetBytes(l),
-                int i => BitConverter.GetBytes(i),
-                uint u => BitConverter.GetBytes(u),
-                byte[] bytes => bytes,
-                _ => BitConverter.GetBytes(Convert.ToDouble(value, CultureInfo.InvariantCulture))
-            };
+            return value is int i ? BitConverter.GetBytes(i) : BitConverter.GetBytes((double)value);
         }
     }
 }

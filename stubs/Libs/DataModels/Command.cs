@@ -27,7 +27,6 @@ namespace Braroro.Elvovia.TC.Libs.DataModels
 
     public class Command
     {
-        public string UId { get; set; }
         public string AssociatedAsset { get; set; }
         public string Name { get; set; }
         public List<Parameter> Parameters { get; set; } = new List<Parameter>();

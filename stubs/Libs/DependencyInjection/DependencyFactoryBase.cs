@@ -18,14 +18,17 @@ namespace Braroro.Elvovia.Libs.DependencyInjection
 
         protected abstract void OnInitialize();
 
-        /// <summary>Adds every registration of the factory to the services.</summary>
+        /// <summary>Adds every registration of the factory to the services; the first call records them, once.</summary>
         public void Populate(IServiceCollection services)
         {
-            if (registrations.Count == 0)
+            lock (registrations)
             {
-                OnInitialize();
+                if (registrations.Count == 0)
+                {
+                    OnInitialize();
+                }
+                registrations.ForEach(register => register(services));
             }
-            registrations.ForEach(register => register(services));
         }
 
         /// <summary>Binds TImplementation from the section its [ConfigSection] names.</summary>

@@ -11,7 +11,8 @@ namespace Braroro.Elvovia.TC.Libs.Messaging
 {
     // A queue is the folder Path.Combine(rootFolder, queue); each message is one .json file in it.
     // Send writes a new file, named so that names sort by time; subscribed folders are polled and
-    // each file is delivered once, oldest first, then deleted.
+    // each file is delivered once by this broker, oldest first, then deleted (files are not claimed,
+    // so two brokers subscribed to one queue could both deliver a file).
     public class FolderMessageBroker : IMessageBroker
     {
         private const int PollIntervalMs = 200;

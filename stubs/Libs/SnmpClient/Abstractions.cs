@@ -42,7 +42,6 @@ namespace Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient
         void AddVariable(string oid);
         void AddVariable(string oid, object value);
         Dictionary<string, object> Get();
-        Dictionary<string, object> GetNext();
         bool? Set();
     }
 

@@ -18,7 +18,7 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
             Value = value;
         }
 
-        // int -> INTEGER, uint -> Gauge32, string/byte[] -> OCTET STRING, null -> NULL; an SnmpValue is kept as it is.
+        // int -> INTEGER, string/byte[] -> OCTET STRING, null -> NULL; an SnmpValue is kept as it is.
         public static SnmpValue From(object value)
         {
             if (value == null)
@@ -32,10 +32,6 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
             if (value is int)
             {
                 return new SnmpValue(Ber.Integer, value);
-            }
-            if (value is uint)
-            {
-                return new SnmpValue(Ber.Gauge32, value);
             }
             if (value is string || value is byte[])
             {
@@ -149,11 +145,7 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
                 case Integer:
                     return EncodeInteger(Convert.ToInt64(value.Value));
                 case Counter32:
-                case Gauge32:
-                case TimeTicks:
                     return EncodeInteger(Convert.ToUInt32(value.Value));
-                case ObjectIdentifier:
-                    return EncodeOid((string)value.Value);
                 case Null:
                 case NoSuchObject:
                 case NoSuchInstance:
@@ -184,8 +176,6 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
                     return (uint)DecodeInteger(content);
                 case OctetString:
                     return new OctetStringValue(content);
-                case ObjectIdentifier:
-                    return DecodeOid(content);
                 case Null:
                 case NoSuchObject:
                 case NoSuchInstance:

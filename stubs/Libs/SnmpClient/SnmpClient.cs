@@ -12,9 +12,8 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
     {
         private const int TimeoutMs = 1000;
 
-        private ISnmpClientConfiguration _config;
-        private PduType _pduType = PduType.Get;
-        private List<KeyValuePair<string, SnmpValue>> _variables = new List<KeyValuePair<string, SnmpValue>>();
+        private ISnmpClientConfiguration config;
+        private List<KeyValuePair<string, SnmpValue>> variables = new List<KeyValuePair<string, SnmpValue>>();
 
         public SnmpClient()
         {
@@ -22,19 +21,17 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
 
         public void SetConfig(ISnmpClientConfiguration config)
         {
-            _config = config;
+            this.config = config;
         }
 
         public void CreateRequest()
         {
-            _pduType = PduType.Get;
-            _variables = new List<KeyValuePair<string, SnmpValue>>();
+            variables = new List<KeyValuePair<string, SnmpValue>>();
         }
 
         public void CreatePdu(PduType pduType = PduType.Get)
         {
-            _pduType = pduType;
-            _variables = new List<KeyValuePair<string, SnmpValue>>();
+            variables = new List<KeyValuePair<string, SnmpValue>>();
         }
 
         public void AddVariable(string oid)
@@ -44,7 +41,7 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
 
         public void AddVariable(string oid, object value)
         {
-            _variables.Add(new KeyValuePair<string, SnmpValue>(oid, SnmpValue.From(value)));
+            variables.Add(new KeyValuePair<string, SnmpValue>(oid, SnmpValue.From(value)));
         }
 
         public virtual Dictionary<string, object> Get()
@@ -89,20 +86,20 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
         {
             var request = new SnmpMessage
             {
-                Version = _config.Version == SnmpVersion.Ver2 ? 1 : 0,
-                Community = _config.Community ?? "public",
+                Version = config.Version == SnmpVersion.Ver2 ? 1 : 0,
+                Community = config.Community ?? "public",
                 PduType = pduType,
                 RequestId = Random.Shared.Next(1, int.MaxValue),
-                Variables = new List<KeyValuePair<string, SnmpValue>>(_variables)
+                Variables = new List<KeyValuePair<string, SnmpValue>>(variables)
             };
 
             IPAddress address;
-            if (!IPAddress.TryParse(_config.Host, out address))
+            if (!IPAddress.TryParse(config.Host, out address))
             {
-                IPAddress[] addresses = Dns.GetHostAddresses(_config.Host);
+                IPAddress[] addresses = Dns.GetHostAddresses(config.Host);
                 address = addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses[0];
             }
-            var target = new IPEndPoint(address, _config.Port);
+            var target = new IPEndPoint(address, config.Port);
 
             using (var socket = new Socket(address.AddressFamily, SocketType.Dgram, ProtocolType.Udp))
             {
