@@ -29,9 +29,10 @@ namespace Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet
             variables = new List<KeyValuePair<string, SnmpValue>>();
         }
 
+        // The PDU type is chosen by the call that sends it (Get, GetNext or Set).
         public void CreatePdu(PduType pduType = PduType.Get)
         {
-            variables = new List<KeyValuePair<string, SnmpValue>>();
+            CreateRequest();
         }
 
         public void AddVariable(string oid)
