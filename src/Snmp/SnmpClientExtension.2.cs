@@ -1,3 +1,4 @@
+using System.Threading;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet;
 
@@ -18,7 +19,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             var response = Get();
             if (response != null)
             {
-                response.TryGetValue("1.3.6.1.4.1.1206.4.2.6.3.6", out dynamic value);
+                dynamic value = response.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.3.6", 0);
 
                 CreateRequest();
                 CreatePdu(PduType.Get);
@@ -60,6 +61,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                         {
                                             result = false;
                                         }
+                                        else
+                                        {
+                                            Thread.Sleep(StatusPollInterval);
+                                        }
                                     }
                                 } while (--value > 0 && currentMode == 3);
                             }
@@ -94,8 +99,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         CreatePdu(PduType.Set);
                         AddVariable("1.3.6.1.4.1.1206.4.2.4.1.1.0", 9);
 
-                        if (Set() == null)
-                            result = default;
+                        result = Set();
                     }
                 }
             }

@@ -21,7 +21,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 CreatePdu(PduType.Set);
                 AddVariable("1.3.6.1.4.1.1206.4.2.4.1.1.0", 5);
 
-                if (Set() != null)
+                if (Set() == true)
                 {
                     CreatePdu(PduType.Get);
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.2.0");
@@ -68,8 +68,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.16" + index, value.SensorZoneMaxPresenceFaultTime);
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.17" + index, value.SensorZoneErraticCountsFaultTime);
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.18" + index, value.SensorZoneErraticCountsThreshold);
-                    if (Set() == null)
-                        return null;
+                    result = Set();
+                    if (result != true)
+                        return result;
                 }
             }
             return result;
@@ -143,8 +144,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.7" + index, value.SensorZoneOutputExtendMode);
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.8" + index, value.SensorZoneOutputExtendEnables);
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.9" + index, value.SensorZoneOutputSequenced);
-                    if (Set() == null)
-                        return null;
+                    result = Set();
+                    if (result != true)
+                        return result;
                 }
             }
             return result;

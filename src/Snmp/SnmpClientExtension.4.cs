@@ -80,9 +80,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp {
                     AddVariable($"1.3.6.1.4.1.1206.4.2.4.4.2.1.5{suffix}", output.ZoneOutputExtendEnable);
                     AddVariable($"1.3.6.1.4.1.1206.4.2.4.4.2.1.6{suffix}", output.ZoneOutputDelayEnable);
 
-                    if (!Set().HasValue)
+                    success = Set();
+                    if (success != true)
                     {
-                        success = null;
                         break;
                     }
                 }
@@ -157,9 +157,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp {
                     AddVariable($"1.3.6.1.4.1.1206.4.2.4.2.2.1.6{suffix}", output.OutputArmingEnables);
                     AddVariable($"1.3.6.1.4.1.1206.4.2.4.2.2.1.7{suffix}", output.OutputArmingMode);
 
-                    if (!Set().HasValue)
+                    success = Set();
+                    if (success != true)
                     {
-                        success = null;
                         break;
                     }
                 }

@@ -19,7 +19,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
             foreach (int i in outputNumbers)
             {
-                if (IsLessThanOrEqual(i, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
+                if (IsLessThanOrEqual(i, "1.3.6.1.4.1.1206.4.2.4.2.1.0"))
                 {
                     string rowPointer = string.Format(".{0}", i);
                     CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);

@@ -18,6 +18,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 var sampleEntryIndex = string.Empty;
                 int? currentSampleZoneStatus = null;
                 int? previousSampleZoneStatus = null;
+                int? readAgainEntryNum = null;
 
                 // creation of an SNMP request for obtaining the number of zone classes and max number of collection sets in one zone class
                 CreatePdu();
@@ -114,8 +115,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         {
                             sampleDatas.RemoveAll(sampleDataEntry => sampleDataEntry.SampleEntryNum == entryNumIndex);
 
-                            if (entryNumIndex <= numberOfSampleCollectionsInOneZoneClass)
+                            // read the collection once more (it may have changed while it was read), then leave it out
+                            if (readAgainEntryNum != entryNumIndex)
                             {
+                                readAgainEntryNum = entryNumIndex;
                                 entryNumIndex++;
                             }
                         }
@@ -138,6 +141,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 int entryNumIndex = 0;
                 int numberOfZoneClasses = 0;
                 bool keepLooping = true;
+                bool readAgain = true;
 
                 string sensorZoneIndex = $".{sensorZoneNumber}";
                 var sampleCollectionIndex = string.Empty;
@@ -229,7 +233,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                 keepLooping = false;
                             } else
                             {
+                                // read the collection once more (it may have changed while it was read), then give up
                                 sampleDatas.Clear();
+                                keepLooping = readAgain;
+                                readAgain = false;
                             }
                         } while (keepLooping);
                     }

@@ -181,10 +181,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                          value.SensorZoneLoopLayout 
                     );
 
-                    //check if it fails to set snmp request, if then set requestSucced to Null
-                    if (!Set().HasValue)
+                    //set snmp request; if it fails (false: refused, null: no answer), stop with that result
+                    requestSucced = Set();
+                    if (requestSucced != true)
                     {
-                        requestSucced = null;
                         break;
                     }
                 }

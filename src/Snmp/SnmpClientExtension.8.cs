@@ -41,7 +41,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                     AddVariable("1.3.6.1.4.1.1206.4.2.4.5.8.0", (int)ImageBuildAction.Begin_Image_Build);
 
                     var setResult = Set();
-                    if (setResult == null)
+                    if (setResult != true)
                     {
                         return null;
                     }
@@ -64,7 +64,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                 CreatePdu(PduType.Set);
                                 AddVariable("1.3.6.1.4.1.1206.4.2.4.5.8.0", (int)ImageBuildAction.Cancel_Build_In_Progress);
                                 var nextSet = Set();
-                                if (nextSet == null)
+                                if (nextSet != true)
                                 {
                                     return null;
                                 }
@@ -83,6 +83,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                             // for some reason we can't find the value for the oid
                             hadProblem = false;
                         }
+                    }
+                    else
+                    {
+                        return null;
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Config;
@@ -9,6 +10,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
     public partial class SnmpClientExtension : SnmpClient, ISnmpClientNtcip1209
     {
         private readonly ICircuitBreakerConfiguration config;
+
+        /// <summary>
+        /// Milliseconds between two reads of the sensor system status while it reports a reset or a change in progress.
+        /// </summary>
+        private const int StatusPollInterval = 1000;
 
         public SnmpClientExtension(ICircuitBreakerConfiguration config)
         {
@@ -74,7 +80,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
             if (result != null)
             {
-                result.TryGetValue(sensorSystemResetOid, out dynamic resetAttribute);
+                dynamic resetAttribute = result.GetValueOrDefault(sensorSystemResetOid, 0);
                 this.CreateRequest();
                 this.CreatePdu(PduType.Get);
                 this.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.2.0");
@@ -91,7 +97,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                     this.CreatePdu(PduType.Set);
                     this.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.1.0", sensorSystemReset);
 
-                    if (this.Set() != null)
+                    if (this.Set() == true)
                     {
                         do
                         {
@@ -113,6 +119,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                 else if (resetStatus != 3)
                                 {
                                     isReset = false;
+                                }
+                                else
+                                {
+                                    Thread.Sleep(StatusPollInterval);
                                 }
                             }
 

@@ -149,8 +149,12 @@ namespace TssAgent
                     SnmpValue value = null;
                     if (request.PduType == Ber.SetRequest)
                     {
-                        value = request.Variables[i].Value;
-                        data[oid] = value;
+                        // Only OIDs that the data file holds can be set; any other is refused.
+                        if (data.ContainsKey(oid))
+                        {
+                            value = request.Variables[i].Value;
+                            data[oid] = value;
+                        }
                     }
                     else if (request.PduType == Ber.GetRequest)
                     {
@@ -183,7 +187,7 @@ namespace TssAgent
 
                     if (value == null)
                     {
-                        // v1: noSuchName, answering with the request's varbinds.
+                        // noSuchName (also for v2c), answering with the request's varbinds.
                         response.ErrorStatus = Ber.NoSuchName;
                         response.ErrorIndex = i + 1;
                         response.Variables = request.Variables;

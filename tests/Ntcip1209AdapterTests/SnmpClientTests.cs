@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
+using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Config;
+using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
 using Xunit;
 
@@ -26,7 +29,57 @@ namespace Ntcip1209AdapterTests
 
             env.SetOnTss(Sensor + "1.2.0", 4);
             Assert.True(client.ValidateAPendingConfiguration());
+            Assert.True(client.AbortPendingConfiguration());
             Assert.False(client.ResetAndSynchronize(1));
+        }
+
+        [Fact]
+        public void ResetAndExecuteNeedNoLocalTimeToCountPolls()
+        {
+            using var env = new TestEnvironment(new[] { "1.3.6.1.4.1.1206.4.2.6.3.6" });
+            var client = env.Client();
+
+            Assert.True(client.ResetAndSynchronize(1));
+            env.SetOnTss(Sensor + "1.2.0", 4);
+            Assert.False(client.ExecutePendingConfigurationChange());
+        }
+
+        /// <summary>A unit that reports its reset in progress (3) for a second from the first status poll after the reset.</summary>
+        private class SlowlyResettingClient : SnmpClientExtension
+        {
+            private int statusReads;
+            private DateTime resetEnd;
+
+            public SlowlyResettingClient() : base(new CircuitBreakerConfiguration { MaxNumberOfTries = 1 })
+            {
+            }
+
+            public override Dictionary<string, object> Get()
+            {
+                var result = base.Get();
+                if (result != null && result.ContainsKey(Sensor + "1.2.0") && ++statusReads > 1)
+                {
+                    if (statusReads == 2)
+                    {
+                        resetEnd = DateTime.UtcNow.AddSeconds(1);
+                    }
+                    if (DateTime.UtcNow < resetEnd)
+                    {
+                        result[Sensor + "1.2.0"] = 3;
+                    }
+                }
+                return result;
+            }
+        }
+
+        [Fact]
+        public void AResetInProgressIsWaitedFor()
+        {
+            using var env = new TestEnvironment();
+            var client = new SlowlyResettingClient();
+            client.SetConfig(new SnmpClientConfiguration { Host = "127.0.0.1", Port = env.TssPort, Community = "public", Version = SnmpVersion.Ver2 });
+
+            Assert.True(client.ResetAndSynchronize(1));
         }
 
         [Fact]
@@ -78,6 +131,9 @@ namespace Ntcip1209AdapterTests
             Assert.Equal(label, output.OutputLabel);
             Assert.Equal(new byte[] { 0 }, client.RetrieveOutputGroup(new[] { 1 }).Single().OutputGroupOutputState);
             Assert.Equal(new[] { (1, 2), (1, 2) }, client.RetrieveSensorZoneSequenceParameters(new[] { 1, 2 }).Select(s => (s.NumSampleDataEntries, s.NumSensorZoneClass)));
+
+            env.SetOnTss(Sensor + "1.4.0", 1);
+            Assert.Equal(new[] { 1, 2 }, client.RetrieveOutputConfiguration(new[] { 1, 2 }).Select(o => o.OutputNumber));
         }
 
         [Fact]
@@ -113,8 +169,30 @@ namespace Ntcip1209AdapterTests
             Assert.Equal(new byte[] { 9 }, setup.ZoneSensitivity);
             Assert.Equal(new[] { 120, 120 }, client.RetrieveLoopSystemStatus(new[] { 1, 2 }).Select(s => s.ZoneInductance));
 
+            env.SetOnTss(Sensor + "1.4.0", 3);
+            Assert.False(client.ConfigureLoopSystemSetupParameters(new List<LoopSensorSetupEntry>
+            {
+                new LoopSensorSetupEntry { SensorZoneNumber = 3, ZoneSensitivityMode = 3, ZoneSensitivity = new byte[] { 9 }, ZoneFrequencyRange = new byte[] { 4 }, SensorZoneLoopLayout = 2 }
+            }));
+
             env.SetOnTss(Sensor + "1.7.0", 1);
             Assert.Null(client.RetrieveLoopSystemStatus(new[] { 1 }));
+        }
+
+        [Fact]
+        public void SampleDataWhoseSequenceNumbersKeepDifferingEndsEmpty()
+        {
+            using var env = new TestEnvironment();
+            var client = env.Client();
+            env.SetOnTss(Sensor + "3.4.1.8.1.0.1", 99);
+            env.SetOnTss(Sensor + "3.4.1.8.1.1.2", 99);
+
+            var inProgress = Task.Run(() => client.RetrieveInProgressSampleDataForASensorZone(1));
+            Assert.True(inProgress.Wait(10000));
+            Assert.Empty(inProgress.Result);
+            var all = Task.Run(() => client.RetrieveAllSampleDataForASensorZone(2));
+            Assert.True(all.Wait(10000));
+            Assert.Empty(all.Result);
         }
 
         [Fact]
@@ -131,6 +209,11 @@ namespace Ntcip1209AdapterTests
 
             env.SetOnTss(Sensor + "5.9.0.2", 3);
             Assert.True(client.SetCancelBuildInProgress(2));
+
+            env.SetOnTss(Sensor + "1.7.0", 2);
+            var noState = Task.Run(() => env.Client(SnmpVersion.v1).SetTheBuildImageParameter(3, new ImageData()));
+            Assert.True(noState.Wait(10000));
+            Assert.Null(noState.Result);
         }
 
         [Fact]

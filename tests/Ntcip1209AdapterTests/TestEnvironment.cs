@@ -30,12 +30,20 @@ namespace Ntcip1209AdapterTests
         public const string Sensor = "1.3.6.1.4.1.1206.4.2.4.";
 
         public readonly string Folder = Directory.CreateTempSubdirectory("ntcip1209").FullName;
-        public readonly Agent Agent = new Agent(Path.Combine(AppContext.BaseDirectory, "tss-data.txt"));
+        public readonly Agent Agent;
         public readonly int TssPort;
         public IHost Host;
 
-        public TestEnvironment()
+        /// <summary>Detection units written into the status map before the test's unit.</summary>
+        public object[] OtherUnits = new object[0];
+
+        /// <summary>The TSS stand-in's data without the OIDs given to leave out, and with the lines given to add (a later line of an OID wins).</summary>
+        public TestEnvironment(string[] leaveOut = null, params string[] addLines)
         {
+            var data = Path.Combine(Folder, "tss-data.txt");
+            File.WriteAllLines(data, File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "tss-data.txt"))
+                .Where(line => leaveOut == null || !leaveOut.Any(oid => line.StartsWith(oid + " "))).Concat(addLines));
+            Agent = new Agent(data);
             TssPort = Agent.Start(0);
             WriteStatusMap(TssPort, new[] { "class-car", "class-truck" }, 1, 2);
         }
@@ -49,7 +57,7 @@ namespace Ntcip1209AdapterTests
         {
             var map = new
             {
-                DetectionUnit = new[]
+                DetectionUnit = OtherUnits.Concat(new object[]
                 {
                     new
                     {
@@ -62,7 +70,7 @@ namespace Ntcip1209AdapterTests
                         },
                         MeasurementClassifications = classifications
                     }
-                },
+                }),
                 TrafficDetector = detectorZones.Select(zone => new
                 {
                     Uid = $"det-{zone}", Id = 10 + zone, ExternalId = $"DU1-{zone}", Code = zone.ToString(),
@@ -70,6 +78,18 @@ namespace Ntcip1209AdapterTests
                 }).ToArray()
             };
             File.WriteAllText(Path.Combine(Folder, "statusmap.json"), JsonConvert.SerializeObject(map));
+        }
+
+        /// <summary>Another NTCIP 1209 unit for OtherUnits, on the given port, or without address and port.</summary>
+        public static object OtherUnit(string uid, int id, int? port)
+        {
+            var parameters = new List<object> { new { Key = "PROTOCOL_TYPE", Value = "NTCIP_1209" } };
+            if (port != null)
+            {
+                parameters.Add(new { Key = "IP_ADDRESS", Value = "127.0.0.1" });
+                parameters.Add(new { Key = "SNMP_PORT", Value = port.ToString() });
+            }
+            return new { Uid = uid, Id = id, ExternalId = "DU" + id, Parameters = parameters, MeasurementClassifications = new[] { "class-car", "class-truck" } };
         }
 
         /// <summary>Builds and starts the host; every task is disabled unless a setting enables it.</summary>
