@@ -48,7 +48,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Rest
                     var response = await client.PostAsync($"{assetGuid}{"/alarms?token=123"}", httpContent);
                     if (!response.IsSuccessStatusCode)
                     {
-                        throw new Exception($"Unable to send diagnostic data. Status code: {response.StatusCode}, Content: {response.Content}");
+                        throw new Exception($"Unable to send diagnostic data. Status code: {response.StatusCode}, Content: {await response.Content.ReadAsStringAsync()}");
                     }
                 }
             }

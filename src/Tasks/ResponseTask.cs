@@ -30,8 +30,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         /// <summary>
         /// Runs each command of a CommandCollection message: the unit is looked up, the client is
         /// configured and a request created, then runHelper calls the helper that the command
-        /// names with the command's parameters. An unknown asset, an unknown name (runHelper
-        /// answers null), a missing parameter or a helper that throws give Rejected.
+        /// names with the command's parameters. An unknown asset, one without address or port, an
+        /// unknown name (runHelper answers null), a missing parameter or a helper that throws give
+        /// Rejected.
         /// </summary>
         protected CommandResponseCollection RunCommands(string message, Func<string, Func<string, object>, object> runHelper)
         {
@@ -39,23 +40,23 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             foreach (var command in JsonConvert.DeserializeObject<CommandCollection>(message).Items)
             {
                 object result = null;
-                var clientConfiguration = GetAssociatedAssetForConnectionSetup(command.AssociatedAsset);
-                if (clientConfiguration == null)
+                try
                 {
-                    Logger.Warn($"Command {command.Name}: asset {command.AssociatedAsset} not found.");
-                }
-                else
-                {
-                    try
+                    var clientConfiguration = GetAssociatedAssetForConnectionSetup(command.AssociatedAsset);
+                    if (clientConfiguration == null)
+                    {
+                        Logger.Warn($"Command {command.Name}: asset {command.AssociatedAsset} not found.");
+                    }
+                    else
                     {
                         snmpClient.SetConfig(clientConfiguration);
                         snmpClient.CreateRequest();
                         result = runHelper(command.Name, key => command.Parameters.First(p => p.Key == key).Value);
                     }
-                    catch (Exception e)
-                    {
-                        Logger.Error($"Command {command.Name} failed: {e.Message}");
-                    }
+                }
+                catch (Exception e)
+                {
+                    Logger.Error($"Command {command.Name} failed: {e.Message}");
                 }
                 responses.Items.Add(CreateCommandResponse(command.Name, result, command.AssociatedAsset));
             }

@@ -125,6 +125,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             foreach (var asset in assets)
             {
                 Logger.Info("Connecting to " + asset.Uid + ".");
+                if (!junctionControllerConnectionValue.ContainsKey(asset.Uid))
+                {
+                    continue;
+                }
                 snmpClient.SetConfig(junctionControllerConnectionValue.GetValueOrDefault(asset.Uid));
 
 

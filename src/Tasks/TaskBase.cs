@@ -86,6 +86,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
             foreach (var asset in assets)
             {
+                // An asset without address or port can't be reached: it is left out.
+                if (!asset.Parameters.Any(p => p.Key == ip && p.Value != null) || !asset.Parameters.Any(p => p.Key == port && p.Value != null))
+                {
+                    continue;
+                }
+
                 returnDict.Add(asset.Uid, new SnmpClientConfiguration()
                 {
                     Host = asset.Parameters.FirstOrDefault(p => p.Key == ip).Value.ToString(),
@@ -149,7 +155,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             }
             resultFromTssTimeAvailable.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.6.0", out retrievedValue);
 
-            if ((int)retrievedValue != 1) //1 true
+            if (retrievedValue == null || (int)retrievedValue != 1) //1 true
             {
                 return false;
             }

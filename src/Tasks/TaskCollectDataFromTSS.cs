@@ -149,9 +149,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
         private void GetDataFromTssAndSend(Dictionary<string, ISnmpClientConfiguration> TSSConnectionValues, List<Asset> detectionUnits, Dictionary<string, List<Asset>> detectors)
         {
-            var isError = false;
             foreach (KeyValuePair<string, ISnmpClientConfiguration> sc in TSSConnectionValues)
             {
+                var isError = false;
                 if (!lastSentAggregatedSampleTime.ContainsKey(sc.Key))
                 {
                     lastSentAggregatedSampleTime[sc.Key] = new Dictionary<int, DateTime>();
@@ -212,9 +212,13 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     isError = true;
                     continue;
                 }
+                if (!sampleDataEntries.Any())
+                {
+                    continue;
+                }
                 var measurementClasses = sampleDataEntries.Select(c => c.SampleZoneClass).Distinct().Select(x=>x).OrderBy(x=>x).ToArray();
 
-                if (detectionUnit.MeasurementClassifications?.Count() < measurementClasses.Count())
+                if ((detectionUnit.MeasurementClassifications?.Count() ?? 0) < measurementClasses.Count())
                 {
                     Logger.Warn("Detection Unit has not enough classes associated to - sending alarm");
                     alarmService.SetAlarm(detectionUnitUid, AlarmType.CollectMeasures, GetNewAlarm(detectionUnitUid));
@@ -300,9 +304,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         };
 
                         measureClass.Samples.AddRange(new List<Sample>(){ sampleVolume, sampleSpeed, sampleOccupancy });
-
-                        measurementVolume.Classifications.Add(measureClass);
                     }
+
+                    measurementVolume.Classifications.Add(measureClass);
                 }
 
                 var discreteSampleVolume = new Sample()
@@ -452,15 +456,19 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 };
                 foreach (var measurementCollectionDb in measurementDb.MeasurementClassificationsData)
                 {
-                    measurement.Classifications.Add(new MeasurementClassificationData()
+                    if (measurementCollectionDb.Uid != null)
                     {
-                        UId = measurementCollectionDb.Uid,
-                        Samples = new List<Sample>()
-                    });
+                        measurement.Classifications.Add(new MeasurementClassificationData()
+                        {
+                            UId = measurementCollectionDb.Uid,
+                            Samples = new List<Sample>()
+                        });
+                    }
 
                     foreach (var sampleDb in measurementCollectionDb.Samples)
                     {
-                        measurement.Classifications.Where(measureClass => measureClass.UId == measurementCollectionDb.Uid).First().Samples.Add(new Sample()
+                        // samples stored without a classification uid are the aggregated ones
+                        (measurementCollectionDb.Uid == null ? measurement.Samples : measurement.Classifications.Where(measureClass => measureClass.UId == measurementCollectionDb.Uid).First().Samples).Add(new Sample()
                         {
                             Accuracy = sampleDb.Accuracy,
                             SampleTime = sampleDb.SampleTime,
@@ -544,7 +552,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         MeasurementClassificationsData = new List<MeasurementClassificationDataDb>()
                     };
 
-                    foreach (var classifiedMeasurement in measurement.Classifications)
+                    // the aggregated samples are kept under a classification without uid
+                    foreach (var classifiedMeasurement in measurement.Classifications.Append(new MeasurementClassificationData { Samples = measurement.Samples }))
                     {
                         measureCollection.MeasurementClassificationsData.Add(new MeasurementClassificationDataDb
                         {

@@ -60,7 +60,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
         /// <summary>
         /// Taken with Monitor.TryEnter by TryToSend, so a resend tick that fires while an earlier
-        /// one is still running skips instead of sending the same rows twice.
+        /// one is still running skips instead of sending the same rows twice; it also guards
+        /// commandResponseToStore, which the broker thread fills while the store timer empties it.
         /// </summary>
         private object locker = new object();
 
@@ -157,7 +158,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         Logger.Info("Error sending assets. Storing for future send.");
                         // A false return from Send means the broker did not take the collection;
                         // its items are kept for the store timer rather than retried here.
-                        commandResponseToStore.AddRange(commandResponseCollection.Items);
+                        lock (locker)
+                        {
+                            commandResponseToStore.AddRange(commandResponseCollection.Items);
+                        }
                     }
                 }
                 catch (Exception e)
@@ -167,7 +171,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     // An exception is handled the same way as a false return, so the caller never
                     // sees a send failure; only the stack trace is logged here.
                     Logger.Error(e.StackTrace ?? "");
-                    commandResponseToStore.AddRange(commandResponseCollection.Items);
+                    lock (locker)
+                    {
+                        commandResponseToStore.AddRange(commandResponseCollection.Items);
+                    }
                 }
             }
         }
@@ -182,30 +189,33 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             // Runs on every store tick over the in-memory list, which is emptied afterwards so
             // that no response is written twice.
             Logger.Info("Saving Command Response into DB.");
-            foreach (CommandResponse commandResponse in commandResponseToStore)
+            lock (locker)
             {
-                List<CommandResponseParameterDb> parameters = new List<CommandResponseParameterDb>();
-
-                foreach (Parameter parameter in commandResponse.Parameters)
+                foreach (CommandResponse commandResponse in commandResponseToStore)
                 {
-                    // Values are serialized to strings with ObjectSerializer;
-                    // LoadStoredCommandResponseForResend reverses this with Deserialize, so
-                    // both sides must use the same format.
-                    parameters.Add(new CommandResponseParameterDb { Key = parameter.Key, Value = ObjectSerializer.Serialize(parameter.Value) });
+                    List<CommandResponseParameterDb> parameters = new List<CommandResponseParameterDb>();
+
+                    foreach (Parameter parameter in commandResponse.Parameters)
+                    {
+                        // Values are serialized to strings with ObjectSerializer;
+                        // LoadStoredCommandResponseForResend reverses this with Deserialize, so
+                        // both sides must use the same format.
+                        parameters.Add(new CommandResponseParameterDb { Key = parameter.Key, Value = ObjectSerializer.Serialize(parameter.Value) });
+                    }
+
+                    // Rows are tagged with SourceTask.TaskCommand so the load step can pick out
+                    // this task's rows from the repository.
+                    commandResponseDbRepository.Create(new CommandResponseDb
+                    {
+                        Uid = commandResponse.UId,
+                        Message = commandResponse.Message,
+                        ResponseStatusType = commandResponse.Status,
+                        SourceTask = SourceTask.TaskCommand,
+                        Parameters = parameters
+                    });
                 }
-
-                // Rows are tagged with SourceTask.TaskCommand so the load step can pick out
-                // this task's rows from the repository.
-                commandResponseDbRepository.Create(new CommandResponseDb
-                {
-                    Uid = commandResponse.UId,
-                    Message = commandResponse.Message,
-                    ResponseStatusType = commandResponse.Status,
-                    SourceTask = SourceTask.TaskCommand,
-                    Parameters = parameters
-                });
+                commandResponseToStore.Clear();
             }
-            commandResponseToStore.Clear();
         }
 
         /// <summary>

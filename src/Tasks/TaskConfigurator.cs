@@ -60,8 +60,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         /// </summary>
         private readonly int storeTimerInterval;
         /// <summary>
-        /// Lock taken only by TryToSend through Monitor.TryEnter. A recovery tick that arrives
-        /// while an earlier one is still sending returns at once instead of waiting.
+        /// Lock taken by TryToSend through Monitor.TryEnter. A recovery tick that arrives
+        /// while an earlier one is still sending returns at once instead of waiting. It also
+        /// guards commandResponseToStore, filled on the broker thread and emptied by the store timer.
         /// </summary>
         object locker = new object();
         /// <summary>
@@ -160,7 +161,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         // later becomes its own repository row. A buffered response reaches the
                         // queue again only after the store timer writes it and the recovery timer
                         // resends it.
-                        commandResponseToStore.AddRange(commandResponseCollection.Items);
+                        lock (locker)
+                        {
+                            commandResponseToStore.AddRange(commandResponseCollection.Items);
+                        }
                     }
                 }
                 catch (Exception ex)
@@ -169,7 +173,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     // stack trace is logged as an empty string.
                     Logger.Info("Error sending command response. Storing for future send. Reason:");
                     Logger.Error(ex.StackTrace ?? "");
-                    commandResponseToStore.AddRange(commandResponseCollection.Items);
+                    lock (locker)
+                    {
+                        commandResponseToStore.AddRange(commandResponseCollection.Items);
+                    }
                 }
             }
         }
@@ -182,34 +189,37 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         private void StoreCommandResponse(object sender)
         {
             Logger.Info("Saving Command Response into DB.");
-            foreach (CommandResponse commandResponse in commandResponseToStore)
+            lock (locker)
             {
-                // Parameter values are arbitrary objects, so each is turned into a string with
-                // ObjectSerializer.Serialize. LoadStoredCommandResponseForResend reverses this
-                // with ObjectSerializer.Deserialize, so the two calls must stay paired.
-                var parameters = new List<CommandResponseParameterDb>();
-                foreach (var parameter in commandResponse.Parameters)
+                foreach (CommandResponse commandResponse in commandResponseToStore)
                 {
-                    parameters.Add(new CommandResponseParameterDb
+                    // Parameter values are arbitrary objects, so each is turned into a string with
+                    // ObjectSerializer.Serialize. LoadStoredCommandResponseForResend reverses this
+                    // with ObjectSerializer.Deserialize, so the two calls must stay paired.
+                    var parameters = new List<CommandResponseParameterDb>();
+                    foreach (var parameter in commandResponse.Parameters)
                     {
-                        Key = parameter.Key,
-                        Value = ObjectSerializer.Serialize(parameter.Value)
+                        parameters.Add(new CommandResponseParameterDb
+                        {
+                            Key = parameter.Key,
+                            Value = ObjectSerializer.Serialize(parameter.Value)
+                        });
+                    }
+
+                    // The SourceTask.TaskConfigurator tag on the row is what the reload filter and the
+                    // delete after a resend use to find it.
+                    commandResponseDbRepository.Create(new CommandResponseDb
+                    {
+                        Uid = commandResponse.UId,
+                        Message = commandResponse.Message,
+                        ResponseStatusType = commandResponse.Status,
+                        SourceTask = SourceTask.TaskConfigurator,
+                        Parameters = parameters
                     });
+
                 }
-
-                // The SourceTask.TaskConfigurator tag on the row is what the reload filter and the
-                // delete after a resend use to find it.
-                commandResponseDbRepository.Create(new CommandResponseDb
-                {
-                    Uid = commandResponse.UId,
-                    Message = commandResponse.Message,
-                    ResponseStatusType = commandResponse.Status,
-                    SourceTask = SourceTask.TaskConfigurator,
-                    Parameters = parameters
-                });
-
+                commandResponseToStore.Clear();
             }
-            commandResponseToStore.Clear();
         }
 
         /// <summary>

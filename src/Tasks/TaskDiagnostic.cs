@@ -202,7 +202,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         foreach(var detector in detectors[item.Key])
                         {
                             var sampleInfo = this.snmpClient.RetrieveAllSampleDataForASensorZone(int.Parse(detector.Code));
-                            var activitystatus = sampleInfo.Select(x => x.SampleZoneStatus).FirstOrDefault();
+                            var activitystatus = sampleInfo?.Select(x => x.SampleZoneStatus).FirstOrDefault();
                             if(activitystatus == 2)
                             {
                                 var status2 = new SensorStatus();

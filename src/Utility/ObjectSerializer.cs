@@ -20,6 +20,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Utility
 
         public static object Deserialize(byte[] ToDeserialize)
         {
+            if (ToDeserialize == null)
+            {
+                return null;
+            }
+
             using var memStream = new MemoryStream(ToDeserialize);
             var binForm = new BinaryFormatter();
             return binForm.Deserialize(memStream);

@@ -78,14 +78,18 @@ namespace Ntcip1209AdapterTests
         public void UnknownAssetsNamesMissingArgumentsAndEmptyAnswersAreRejected()
         {
             using var env = new TestEnvironment();
+            env.OtherUnits = new[] { TestEnvironment.OtherUnit("du-noaddress", 2, null) };
+            env.WriteStatusMap(env.TssPort, new[] { "class-car" });
             env.StartHost("--TaskCommand:Enabled=true");
 
             var responses = Answer(env, "CommandsIn", "CommandResponses",
                 Command("du-unknown", "GetMaximumCameraCount"),
+                Command("du-noaddress", "GetMaximumCameraCount"),
                 Command("TryToSend"),
                 Command("GetCameraNameLabel"),
                 Command("GetCameraNameLabel", ("cameraNumber", 9)));
 
+            Assert.Equal(5, responses.Length);
             Assert.All(responses, r => Assert.Equal(Rejected, (int)r["Status"]));
             Assert.All(responses, r => Assert.Empty(r["Parameters"]));
         }

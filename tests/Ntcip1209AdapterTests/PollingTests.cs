@@ -51,10 +51,17 @@ namespace Ntcip1209AdapterTests
     {
         private static JToken Sample(JToken samples, int type) => samples.Single(s => (int)s["Type"]["Type"] == type)["Value"];
 
+        /// <summary>Zone 2 with a second sample entry (end time 3300, sequence number 6) for both classes.</summary>
+        private static readonly string[] SecondEntryOfZoneTwo = new[] { TestEnvironment.Sensor + "3.3.1.1.2 INTEGER 2" }
+            .Concat(from zoneClass in new[] { 1, 2 }
+                    from column in new[] { 3, 4, 5, 6, 7, 8 }
+                    select $"{TestEnvironment.Sensor}3.4.1.{column}.{zoneClass}.2.2 INTEGER {(column == 3 ? 3300 : column == 8 ? 6 : 2)}")
+            .ToArray();
+
         [Fact]
         public void MeasurementsPerClassAndAggregatedAreSentOncePerSampleTime()
         {
-            using var env = new TestEnvironment();
+            using var env = new TestEnvironment(null, SecondEntryOfZoneTwo);
             env.StartHost("--TaskCollectDataFromTSS:Enabled=true");
 
             var message = env.WaitForMessages("MeasurementsLive", 1).Single();
@@ -74,20 +81,35 @@ namespace Ntcip1209AdapterTests
             Assert.Equal(12, (double)Sample(classes[0]["Samples"], 0));
             Assert.Equal(52, (double)Sample(classes[0]["Samples"], 1));
             Assert.Equal(48, (double)Sample(classes[1]["Samples"], 1));
+            var twoEntries = items.Single(m => (string)m["AssociatedAsset"] == "det-2" && m["Classifications"].Any())["Classifications"];
+            Assert.Equal(new[] { 6, 6 }, twoEntries.Select(c => c["Samples"].Count()));
         }
 
         [Fact]
-        public void TooFewClassificationsRaiseAnAlarmThatAGoodRunCloses()
+        public void AZoneWithoutSampleDataIsLeftOut()
+        {
+            using var env = new TestEnvironment(null, TestEnvironment.Sensor + "3.3.1.1.1 INTEGER 0");
+            env.StartHost("--TaskCollectDataFromTSS:Enabled=true");
+
+            var items = env.WaitForMessages("MeasurementsLive", 1).Single()["Items"];
+
+            Assert.Equal(new[] { "det-2", "det-2" }, items.Select(m => (string)m["AssociatedAsset"]));
+        }
+
+        [Fact]
+        public void TooFewClassificationsRaiseAnAlarmThatAGoodRunClosesWhileAnotherUnitFails()
         {
             using var env = new TestEnvironment();
-            env.WriteStatusMap(env.TssPort, new[] { "class-car" }, 1, 2);
+            env.OtherUnits = new[] { TestEnvironment.OtherUnit("du-down", 2, TestEnvironment.FreeTcpPort()) };
+            env.WriteStatusMap(env.TssPort, null, 1, 2);
             var host = env.StartHost("--TaskCollectDataFromTSS:Enabled=true");
             var alarms = host.Services.GetRequiredService<IAlarmService>();
 
-            Assert.Equal("MEASUREMENT", TestEnvironment.WaitForAlarm(alarms, a => a.EndTime == null)?.Code);
+            Assert.Equal("MEASUREMENT", TestEnvironment.WaitForAlarm(alarms, a => a.AssociatedAsset == TestEnvironment.Unit && a.EndTime == null)?.Code);
             env.WriteStatusMap(env.TssPort, new[] { "class-car", "class-truck" }, 1, 2);
-            Assert.NotNull(TestEnvironment.WaitForAlarm(alarms, a => a.EndTime != null));
-            Assert.Equal("MEASUREMENT", alarms.GetAllCurrentAlarms().Single().Item2.Code);
+            Assert.NotNull(TestEnvironment.WaitForAlarm(alarms, a => a.AssociatedAsset == TestEnvironment.Unit && a.EndTime != null));
+            Assert.Equal(new[] { (TestEnvironment.Unit, "MEASUREMENT", false), ("du-down", "MEASUREMENT", true) },
+                alarms.GetAllCurrentAlarms().Select(a => (a.Item2.AssociatedAsset, a.Item2.Code, a.Item2.EndTime == null)).OrderBy(a => a.AssociatedAsset));
         }
 
         [Fact]
@@ -104,6 +126,8 @@ namespace Ntcip1209AdapterTests
             var raw = resent["Items"].Single(m => (string)m["AssociatedAsset"] == "det-2" && m["Classifications"].Any());
             var volume = raw["Classifications"][0]["Samples"].Single(s => (int)s["Type"]["Type"] == 0)["Value"];
             Assert.Equal(BitConverter.GetBytes(2.0), Convert.FromBase64String((string)volume));
+            var aggregated = resent["Items"].Single(m => (string)m["AssociatedAsset"] == "det-2" && !m["Classifications"].Any());
+            Assert.Equal(3, aggregated["Samples"].Count());
         }
     }
 
@@ -130,9 +154,10 @@ namespace Ntcip1209AdapterTests
         }
 
         [Fact]
-        public void AUnitWithoutDetectorsGetsOneForEveryZone()
+        public void AUnitWithoutDetectorsGetsOneForEveryZoneAfterAUnitWithoutAddress()
         {
             using var env = new TestEnvironment();
+            env.OtherUnits = new[] { TestEnvironment.OtherUnit("du-noaddress", 2, null) };
             env.WriteStatusMap(env.TssPort, new[] { "class-car" });
             env.StartHost("--TaskAssetsAlignment:Enabled=true");
 
