@@ -45,7 +45,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Rest
                     var httpContent = new StringContent(JsonConvert.SerializeObject(alarm), Encoding.UTF8, "application/json");
                     // The path is relative to the base address: the asset GUID followed by the
                     // alarms route.
-                    var response = await client.PostAsync($"{assetGuid}{"/alarms?token=123"}", httpContent);
+                    var response = await client.PostAsync($"{assetGuid}/alarms?token=123", httpContent);
                     if (!response.IsSuccessStatusCode)
                     {
                         throw new Exception($"Unable to send diagnostic data. Status code: {response.StatusCode}, Content: {await response.Content.ReadAsStringAsync()}");

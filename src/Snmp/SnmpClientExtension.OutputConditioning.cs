@@ -65,7 +65,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp {
         public bool? ConfigureLoopOutputConditionigForASensorZone(List<LoopOutputConditionigEntry> values)
         {
             CreateRequest();
-            var success = true as bool?;
+            bool? success = true;
             foreach (var output in values)
             {
                 if (this.IsLessThanOrEqual(output.SensorZoneNumber, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
@@ -141,7 +141,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp {
         public bool? ConfigureOutput(List<OutputConfigurationEntry> values)
         {
             CreateRequest();
-            var success = true as bool?;
+            bool? success = true;
             foreach (var output in values)
             {
                 if (this.IsLessThanOrEqual(output.OutputNumber, "1.3.6.1.4.1.1206.4.2.4.2.1.0") &&

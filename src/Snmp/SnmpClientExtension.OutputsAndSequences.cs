@@ -36,12 +36,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         result.Add(new SnmpModels.OutputConfigurationEntry
                         {
                             OutputNumber = i,
-                            OutputSensorZoneNumber = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.2" + rowPointer),
-                            OutputFailsafeMode = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.3" + rowPointer),
-                            OutputModeStatus = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.4" + rowPointer),
-                            OutputLabel = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.5" + rowPointer),
-                            OutputArmingEnables = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.6" + rowPointer),
-                            OutputArmingMode = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.7" + rowPointer)
+                            OutputSensorZoneNumber = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.2" + rowPointer),
+                            OutputFailsafeMode = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.3" + rowPointer),
+                            OutputModeStatus = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.4" + rowPointer),
+                            OutputLabel = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.5" + rowPointer),
+                            OutputArmingEnables = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.6" + rowPointer),
+                            OutputArmingMode = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.7" + rowPointer)
                         });
                     }
                     else
@@ -81,7 +81,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         result.Add(new SnmpModels.OutputGroupEntry
                         {
                             OutputGroupNumber = i,
-                            OutputGroupOutputState = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.4.1.2" + rowPointer)
+                            OutputGroupOutputState = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.2.4.1.2" + rowPointer)
                         });
                     }
                     else
@@ -116,8 +116,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         result.Add(new SnmpModels.ZoneSequenceEntry
                         {
                             SensorZoneNumber = sensorZoneNumber,
-                            NumSampleDataEntries = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointer),
-                            NumSensorZoneClass = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointer)
+                            NumSampleDataEntries = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointer),
+                            NumSensorZoneClass = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointer)
                         });
                     }
                     else
@@ -188,12 +188,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                             SensorZoneNumber = sensorZoneNumber,
                             SampleEntryNum = sampleEntryNum,
                             SampleZoneClass = sampleZoneClass,
-                            SampleEndTime = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
-                            SampleVolumeData = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
-                            SamplePercentOccupancy = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
-                            SampleSpeedData = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.6" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
-                            SampleZoneStatus = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.7" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
-                            SampleSequenceNumber = (dynamic)variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor)
+                            SampleEndTime = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleVolumeData = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SamplePercentOccupancy = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleSpeedData = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.6" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleZoneStatus = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.7" + rowPointerVehClass + rowPointerSample + rowPointerSensor),
+                            SampleSequenceNumber = variables.GetValueOrDefault(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor)
                         };
                     }
 

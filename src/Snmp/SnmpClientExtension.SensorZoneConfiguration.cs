@@ -93,7 +93,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         getResult.Add(new SensorZoneEntry()
                         {
                             SensorZoneNumber = value,
-                            SensorZoneSamplePeriod = (int)(dynamic)getResponse.GetValueOrDefault($"1.3.6.1.4.1.1206.4.2.4.1.5.1.4{index}")
+                            SensorZoneSamplePeriod = (int)getResponse.GetValueOrDefault($"1.3.6.1.4.1.1206.4.2.4.1.5.1.4{index}")
                         });
                     }
                     else

@@ -216,7 +216,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 {
                     continue;
                 }
-                var measurementClasses = sampleDataEntries.Select(c => c.SampleZoneClass).Distinct().Select(x=>x).OrderBy(x=>x).ToArray();
+                var measurementClasses = sampleDataEntries.Select(c => c.SampleZoneClass).Distinct().OrderBy(x=>x).ToArray();
 
                 if ((detectionUnit.MeasurementClassifications?.Count() ?? 0) < measurementClasses.Count())
                 {
@@ -324,7 +324,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 var discreteSampleOccupancy = new Sample()
                 {
                     SampleTime = calculationSampleTime,
-                    Value = Convert.ToDouble(Math.Round((double)occupancies.Average() / 10, MidpointRounding.AwayFromZero)),
+                    Value = Math.Round(occupancies.Average() / 10, MidpointRounding.AwayFromZero),
                     Period = sensorZoneEntry.FirstOrDefault(p => p.SensorZoneNumber == sensorZoneNumber).SensorZoneSamplePeriod,
                     Type = new SampleTypeInfo
                     {
@@ -410,12 +410,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         private Asset GetDetector(string key, Asset detectionUnit, Dictionary<string, List<Asset>> detectors, int sensorZoneNumber)
         {
             string duExternalId = detectionUnit.ExternalId;
-            var detector = detectors[key].Where(d => d.ExternalId == $"{duExternalId}-{sensorZoneNumber}").FirstOrDefault();
-            if (detector == null)
-            {
-                return null;
-            }
-            return detector;
+            return detectors[key].Where(d => d.ExternalId == $"{duExternalId}-{sensorZoneNumber}").FirstOrDefault();
         }
 
         private AlarmDb GetNewAlarm(string associatedAsset)
@@ -495,9 +490,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         /// <param name="sender">The sender.</param>
         private void TryToSend(object sender)
         {
-            bool lockTaken = false;
-            lockTaken = Monitor.TryEnter(this.locker);
-            if (!lockTaken)
+            if (!Monitor.TryEnter(this.locker))
             {
                 return;
             }
@@ -532,9 +525,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         /// <param name="sender">The sender.</param>
         private void StoreMeasurementSample(object sender)
         {
-            bool lockTaken = false;
-            lockTaken = Monitor.TryEnter(this.locker);
-            if (!lockTaken)
+            if (!Monitor.TryEnter(this.locker))
             {
                 return;
             }

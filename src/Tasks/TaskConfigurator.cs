@@ -384,10 +384,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string, object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                // The dynamic cast converts at run time. A boxed int becomes int?, a missing entry
+                // The dynamic value converts at run time. A boxed int becomes int?, a missing entry
                 // gives null, and a value of any other type throws RuntimeBinderException to the
                 // caller.
-                sensorTechnology = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.7.0");
+                sensorTechnology = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.7.0");
             }
             return sensorTechnology;
         }
@@ -409,7 +409,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             {
                 // Assigning the dynamic value to a string works for a string or null and throws
                 // for any other run-time type, such as a byte array.
-                manufacturer = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.3"+moduleNumberParameterFormatted);
+                manufacturer = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.3"+moduleNumberParameterFormatted);
             }
             return manufacturer;
         }
@@ -427,7 +427,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                model = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.4" + moduleNumberParameterFormatted);
+                model = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.4" + moduleNumberParameterFormatted);
             }
             return model;
         }
@@ -445,7 +445,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                moduleVersion = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.5" + moduleNumberParameterFormatted);
+                moduleVersion = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.1.3.1.5" + moduleNumberParameterFormatted);
             }
             return moduleVersion;
         }
@@ -462,7 +462,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfSensorZones = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.4.0");
+                maximumNumberOfSensorZones = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.4.0");
             }
             return maximumNumberOfSensorZones;
         }
@@ -478,7 +478,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfHistoricalDataEntriesPerSensorZone = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.8.0");
+                maximumNumberOfHistoricalDataEntriesPerSensorZone = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.8.0");
             }
             return maximumNumberOfHistoricalDataEntriesPerSensorZone;
         }
@@ -495,7 +495,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfOutputs = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.1.0");
+                maximumNumberOfOutputs = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.1.0");
             }
             return maximumNumberOfOutputs;
         }
@@ -511,7 +511,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfOutputGroups = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.3.0");
+                maximumNumberOfOutputGroups = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.3.0");
             }
             return maximumNumberOfOutputGroups;
         }
@@ -528,7 +528,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                typeOfOccupancyUsed = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.3.0");
+                typeOfOccupancyUsed = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.3.0");
             }
             return typeOfOccupancyUsed;
         }
@@ -544,7 +544,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                availabilityOfARealTimeClock = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.6.0");
+                availabilityOfARealTimeClock = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.6.0");
             }
             return availabilityOfARealTimeClock;
         }
@@ -561,7 +561,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                realTimeClockSupportsDaylightSavingTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.3.2");
+                realTimeClockSupportsDaylightSavingTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.6.3.2");
             }
             return realTimeClockSupportsDaylightSavingTime;
         }
@@ -578,7 +578,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfClasses = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.3.1.2"+sensorZoneNumberFormatted);
+                maximumNumberOfClasses = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.3.1.2"+sensorZoneNumberFormatted);
             }
             return maximumNumberOfClasses;
         }
@@ -595,7 +595,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                maximumNumberOfCharactersForLabels = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.9.0");
+                maximumNumberOfCharactersForLabels = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.9.0");
             }
             return maximumNumberOfCharactersForLabels;
         }
@@ -612,7 +612,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                optionalFeatures = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.10.0");
+                optionalFeatures = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.10.0");
             }
             return optionalFeatures;
         }
@@ -629,7 +629,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                historicalSequenceNumber = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8"+sensorZoneNumberFormatted);
+                historicalSequenceNumber = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8"+sensorZoneNumberFormatted);
             }
             return historicalSequenceNumber;
         }
@@ -647,7 +647,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                historicalSampleEndTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.3"+sensorZoneNumberFormatted);
+                historicalSampleEndTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.3"+sensorZoneNumberFormatted);
             }
             return historicalSampleEndTime;
         }
@@ -665,7 +665,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneOptions = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.2"+sensorZoneNumberFormatted);
+                zoneOptions = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.2"+sensorZoneNumberFormatted);
             }
             return zoneOptions;
         }
@@ -679,8 +679,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.2"+sensorZoneNumberFormatted, sensorZoneOptions);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -696,7 +695,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneOptionsStatus = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.3"+sensorZoneNumberFormatted);
+                zoneOptionsStatus = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.3"+sensorZoneNumberFormatted);
             }
             return zoneOptionsStatus;
         }
@@ -713,7 +712,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneSamplePeriod = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.4"+sensorZoneNumberFormatted);
+                sensorZoneSamplePeriod = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.4"+sensorZoneNumberFormatted);
             }
             return sensorZoneSamplePeriod;
         }
@@ -727,8 +726,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.4"+sensorZoneNumberFormatted, sensorZoneSamplePeriod);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -743,7 +741,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneLabel = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.5"+sensorZoneNumberFormatted);
+                sensorZoneLabel = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.5"+sensorZoneNumberFormatted);
             }
             return sensorZoneLabel;
         }
@@ -757,8 +755,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.5"+sensorZoneNumberFormatted, sensorZoneLabel);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -773,7 +770,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneAndOperator = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.6"+sensorZoneNumberFormatted);
+                sensorZoneAndOperator = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.6"+sensorZoneNumberFormatted);
             }
             return sensorZoneAndOperator;
         }
@@ -787,8 +784,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.6"+sensorZoneNumberFormatted, sensorZoneAndOperator);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -803,7 +799,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOrOperator = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.7"+sensorZoneNumberFormatted);
+                sensorZoneOrOperator = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.7"+sensorZoneNumberFormatted);
             }
             return sensorZoneOrOperator;
         }
@@ -816,8 +812,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.7"+sensorZoneNumberFormatted, sensorZoneOrOperator);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -832,7 +827,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZonePairedZone = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.8"+sensorZoneNumberFormatted);
+                sensorZonePairedZone = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.8"+sensorZoneNumberFormatted);
             }
             return sensorZonePairedZone;
         }
@@ -845,8 +840,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.8"+sensorZoneNumberFormatted, sensorZonePairedZone);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -861,7 +855,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZonePairedZoneOptions = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.9"+sensorZoneNumberFormatted);
+                sensorZonePairedZoneOptions = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.9"+sensorZoneNumberFormatted);
             }
             return sensorZonePairedZoneOptions;
         }
@@ -874,8 +868,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.9"+sensorZoneNumberFormatted, sensorZonePairedZoneOptions);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -890,7 +883,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                SensorZonePairedZoneSpacing = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted);
+                SensorZonePairedZoneSpacing = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted);
             }
             return SensorZonePairedZoneSpacing;
         }
@@ -903,8 +896,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted, SensorZonePairedZoneSpacing);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -919,7 +911,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneSpeedCorrectionFactor = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.11"+sensorZoneNumberFormatted);
+                sensorZoneSpeedCorrectionFactor = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.11"+sensorZoneNumberFormatted);
             }
             return sensorZoneSpeedCorrectionFactor;
         }
@@ -932,8 +924,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.11"+sensorZoneNumberFormatted, sensorZoneSpeedCorrectionFactor);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -948,7 +939,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneAvgVehicleLength = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.12"+sensorZoneNumberFormatted);
+                sensorZoneAvgVehicleLength = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.12"+sensorZoneNumberFormatted);
             }
             return sensorZoneAvgVehicleLength;
         }
@@ -961,8 +952,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.12"+sensorZoneNumberFormatted, sensorZoneAvgVehicleLength);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -977,7 +967,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneLength = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.13"+sensorZoneNumberFormatted);
+                sensorZoneLength = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.13"+sensorZoneNumberFormatted);
             }
             return sensorZoneLength;
         }
@@ -990,8 +980,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.13"+sensorZoneNumberFormatted, sensorZoneLength);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1007,7 +996,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneLoopLayout = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.4"+sensorZoneNumberFormatted);
+                sensorZoneLoopLayout = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.4"+sensorZoneNumberFormatted);
             }
             return sensorZoneLoopLayout;
         }
@@ -1020,8 +1009,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.4"+sensorZoneNumberFormatted, sensorZoneLoopLayout);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1036,7 +1024,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneSensitivityMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.1"+sensorZoneNumberFormatted);
+                zoneSensitivityMode = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.1"+sensorZoneNumberFormatted);
             }
             return zoneSensitivityMode;
         }
@@ -1049,8 +1037,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.1"+sensorZoneNumberFormatted, zoneSensitivityMode);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1065,7 +1052,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneSensitivity = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.2"+sensorZoneNumberFormatted);
+                zoneSensitivity = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.2"+sensorZoneNumberFormatted);
             }
             return zoneSensitivity;
         }
@@ -1078,8 +1065,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.2"+sensorZoneNumberFormatted, zoneSensitivity);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1094,7 +1080,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                zoneFrequencyRange = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.3"+sensorZoneNumberFormatted);
+                zoneFrequencyRange = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.3"+sensorZoneNumberFormatted);
             }
             return zoneFrequencyRange;
         }
@@ -1107,8 +1093,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.3"+sensorZoneNumberFormatted, zoneFrequencyRange);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1124,7 +1109,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.1"+sensorZoneNumberFormatted);
+                sensorZoneOutputMode = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.1"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputMode;
         }
@@ -1137,8 +1122,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.1"+sensorZoneNumberFormatted, sensorZoneOutputMode);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1153,7 +1137,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneMaxPresenceTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.2"+sensorZoneNumberFormatted);
+                sensorZoneMaxPresenceTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.2"+sensorZoneNumberFormatted);
             }
             return sensorZoneMaxPresenceTime;
         }
@@ -1166,8 +1150,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.2"+sensorZoneNumberFormatted, sensorZoneMaxPresenceTime);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1183,7 +1166,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputDelayTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.3"+sensorZoneNumberFormatted);
+                sensorZoneOutputDelayTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.3"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputDelayTime;
         }
@@ -1196,8 +1179,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.3"+sensorZoneNumberFormatted, sensorZoneOutputDelayTime);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1213,7 +1195,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputExtendTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.6"+sensorZoneNumberFormatted);
+                sensorZoneOutputExtendTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.6"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputExtendTime;
         }
@@ -1226,8 +1208,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.6"+sensorZoneNumberFormatted, sensorZoneOutputExtendTime);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1242,7 +1223,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputDelayEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.5"+sensorZoneNumberFormatted);
+                sensorZoneOutputDelayEnables = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.5"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputDelayEnables;
         }
@@ -1255,8 +1236,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.5"+sensorZoneNumberFormatted, sensorZoneOutputDelayEnables);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1271,7 +1251,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputExtendEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.8"+sensorZoneNumberFormatted);
+                sensorZoneOutputExtendEnables = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.8"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputExtendEnables;
         }
@@ -1284,8 +1264,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.8"+sensorZoneNumberFormatted, sensorZoneOutputExtendEnables);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1300,7 +1279,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputDelayMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.4"+sensorZoneNumberFormatted);
+                sensorZoneOutputDelayMode = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.4"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputDelayMode;
         }
@@ -1313,8 +1292,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.4"+sensorZoneNumberFormatted, sensorZoneOutputDelayMode);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1329,7 +1307,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputExtendMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.7"+sensorZoneNumberFormatted);
+                sensorZoneOutputExtendMode = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.7"+sensorZoneNumberFormatted);
             }
             return sensorZoneOutputExtendMode;
         }
@@ -1342,8 +1320,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.7"+sensorZoneNumberFormatted, sensorZoneOutputExtendMode);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1358,7 +1335,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneOutputSequenced = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.9" + sensorZoneNumberFormatted);
+                sensorZoneOutputSequenced = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.12.1.9" + sensorZoneNumberFormatted);
             }
             return sensorZoneOutputSequenced;
         }
@@ -1371,8 +1348,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.12.1.9"+sensorZoneNumberFormatted, sensorZoneOutputSequenced);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1387,7 +1363,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneNoActivityFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.15"+sensorZoneNumberFormatted);
+                sensorZoneNoActivityFaultTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.15"+sensorZoneNumberFormatted);
             }
             return sensorZoneNoActivityFaultTime;
         }
@@ -1400,8 +1376,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.15"+sensorZoneNumberFormatted, sensorZoneNoActivityFaultTime);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1416,7 +1391,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneMaxPresenceFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.16"+sensorZoneNumberFormatted);
+                sensorZoneMaxPresenceFaultTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.16"+sensorZoneNumberFormatted);
             }
             return sensorZoneMaxPresenceFaultTime;
         }
@@ -1429,8 +1404,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.16"+sensorZoneNumberFormatted, sensorZoneMaxPresenceFaultTime);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1445,7 +1419,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneErraticCountsFaultTime = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.17"+sensorZoneNumberFormatted);
+                sensorZoneErraticCountsFaultTime = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.17"+sensorZoneNumberFormatted);
             }
             return sensorZoneErraticCountsFaultTime;
         }
@@ -1458,8 +1432,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.17"+sensorZoneNumberFormatted, sensorZoneErraticCountsFaultTime);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1474,7 +1447,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                sensorZoneErraticCountsThreshold = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.18"+sensorZoneNumberFormatted);
+                sensorZoneErraticCountsThreshold = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.18"+sensorZoneNumberFormatted);
             }
             return sensorZoneErraticCountsThreshold;
         }
@@ -1487,8 +1460,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.18"+sensorZoneNumberFormatted, sensorZoneErraticCountsThreshold);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1502,7 +1474,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                externalArmingInputs = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.11.0");
+                externalArmingInputs = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.11.0");
             }
             return externalArmingInputs;
         }
@@ -1515,8 +1487,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         {
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.11.0", externalArmingInputs);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1532,7 +1503,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputArmingMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.7"+outputIndexFormatted);
+                outputArmingMode = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.7"+outputIndexFormatted);
             }
             return outputArmingMode;
         }
@@ -1545,8 +1516,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.7"+outputIndexFormatted, outputArmingMode);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1561,7 +1531,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputSensorZoneNumber = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.2"+outputIndexFormatted);
+                outputSensorZoneNumber = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.2"+outputIndexFormatted);
             }
             return outputSensorZoneNumber;
         }
@@ -1574,8 +1544,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.2"+outputIndexFormatted, outputSensorZoneNumber);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1590,7 +1559,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputFailsafeMode = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.3"+outputIndexFormatted);
+                outputFailsafeMode = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.3"+outputIndexFormatted);
             }
             return outputFailsafeMode;
         }
@@ -1603,8 +1572,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.3"+outputIndexFormatted, outputFailsafeMode);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1619,7 +1587,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputLabel = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.5"+outputIndexFormatted);
+                outputLabel = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.5"+outputIndexFormatted);
             }
             return outputLabel;
         }
@@ -1633,8 +1601,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.5"+outputIndexFormatted, outputLabel);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1649,7 +1616,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputArmingEnables = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.6"+outputIndexFormatted);
+                outputArmingEnables = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.6"+outputIndexFormatted);
             }
             return outputArmingEnables;
         }
@@ -1662,8 +1629,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var outputIndexFormatted = $".{outputNumber}";
             snmpClient.CreatePdu(PduType.Set);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.2.2.1.6"+outputIndexFormatted, outputArmingEnables);
-            bool? setResult = snmpClient.Set();
-            return setResult;
+            return snmpClient.Set();
         }
 
         /// <summary>
@@ -1678,7 +1644,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                outputModeStatus = (dynamic) getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.4"+outputIndexFormatted);
+                outputModeStatus = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.2.2.1.4"+outputIndexFormatted);
             }
             return outputModeStatus;
         }

@@ -20,7 +20,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Rest.Model
     {
         public Alarm()
         {
-            AlarmParameters = new List<AlarmParameter>(); ;
+            AlarmParameters = new List<AlarmParameter>();
         }
 
         public string GUID { get; set; }
