@@ -1,4 +1,5 @@
 using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
+using System.Collections.Generic;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 {
@@ -12,24 +13,24 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         /// </summary>
         /// <param name="outputNumbers">Output parameters of which configuration information is requested for</param>
         /// <returns></returns>
-        public System.Collections.Generic.List<SnmpModels.OutputConfigurationEntry> RetrieveOutputConfiguration(int[] outputNumbers)
+        public List<SnmpModels.OutputConfigurationEntry> RetrieveOutputConfiguration(int[] outputNumbers)
         {
             CreateRequest();
-            System.Collections.Generic.List<SnmpModels.OutputConfigurationEntry> result = new System.Collections.Generic.List<SnmpModels.OutputConfigurationEntry>();
+            List<SnmpModels.OutputConfigurationEntry> result = new List<SnmpModels.OutputConfigurationEntry>();
 
             foreach (int i in outputNumbers)
             {
                 if (IsLessThanOrEqual(i, "1.3.6.1.4.1.1206.4.2.4.2.1.0"))
                 {
                     string rowPointer = string.Format(".{0}", i);
-                    CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                    CreatePdu(PduType.Get);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.2" + rowPointer);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.3" + rowPointer);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.4" + rowPointer);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.5" + rowPointer);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.6" + rowPointer);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.2.1.7" + rowPointer);
-                    System.Collections.Generic.Dictionary<string, object> variables = Get();
+                    Dictionary<string, object> variables = Get();
 
                     if (variables != null)
                     {
@@ -61,20 +62,20 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         /// </summary>
         /// <param name="outputGroupNumbers">Output group parameters of which configuration information is requested for</param>
         /// <returns></returns>
-        public System.Collections.Generic.List<SnmpModels.OutputGroupEntry> RetrieveOutputGroup(int[] outputGroupNumbers)
+        public List<SnmpModels.OutputGroupEntry> RetrieveOutputGroup(int[] outputGroupNumbers)
         {
             CreateRequest();
-            System.Collections.Generic.List<SnmpModels.OutputGroupEntry> result = new System.Collections.Generic.List<SnmpModels.OutputGroupEntry>();
+            List<SnmpModels.OutputGroupEntry> result = new List<SnmpModels.OutputGroupEntry>();
 
             foreach (int i in outputGroupNumbers)
             {
                 if (IsLessThanOrEqual(i, "1.3.6.1.4.1.1206.4.2.4.2.3.0"))
                 {
                     string rowPointer = string.Format(".{0}", i);
-                    CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                    CreatePdu(PduType.Get);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.2.4.1.2" + rowPointer);
 
-                    System.Collections.Generic.Dictionary<string, object> variables = Get();
+                    Dictionary<string, object> variables = Get();
 
                     if (variables != null)
                     {
@@ -96,21 +97,21 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         }
 
 
-        public System.Collections.Generic.List<SnmpModels.ZoneSequenceEntry> RetrieveSensorZoneSequenceParameters(int[] sensorZoneNumbers)
+        public List<SnmpModels.ZoneSequenceEntry> RetrieveSensorZoneSequenceParameters(int[] sensorZoneNumbers)
         {
             CreateRequest();
-            System.Collections.Generic.List<SnmpModels.ZoneSequenceEntry> result = new System.Collections.Generic.List<SnmpModels.ZoneSequenceEntry>();
+            List<SnmpModels.ZoneSequenceEntry> result = new List<SnmpModels.ZoneSequenceEntry>();
 
             foreach (int sensorZoneNumber in sensorZoneNumbers)
             {
                 if (IsLessThanOrEqual(sensorZoneNumber, @"1.3.6.1.4.1.1206.4.2.4.1.4.0"))
                 {
                     string rowPointer = string.Format(".{0}", sensorZoneNumber);
-                    CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                    CreatePdu(PduType.Get);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointer);
                     AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointer);
 
-                    System.Collections.Generic.Dictionary<string, object> variables = Get();
+                    Dictionary<string, object> variables = Get();
                     if (variables != null)
                     {
                         result.Add(new SnmpModels.ZoneSequenceEntry
@@ -148,13 +149,13 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 while (IsLessThanOrEqual(sampleEntryNum, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointerSensor) & test)
                 {
                     rowPointerSample = string.Format(".{0}", sampleEntryNum);
-                    System.Collections.Generic.Dictionary<string, object> variables;
+                    Dictionary<string, object> variables;
                     object const2Value;
 
                     if (IsLessThanOrEqual(sampleZoneClass, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointerSensor))
                     {
                         rowPointerVehClass = string.Format(".{0}", sampleZoneClass);
-                        CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                        CreatePdu(PduType.Get);
                         AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
                         variables = Get();
                         if (variables == null)
@@ -166,7 +167,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
                         endTime = (dynamic)const2Value;
 
-                        CreatePdu(Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient.PduType.Get);
+                        CreatePdu(PduType.Get);
                         AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
                         AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.4" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
                         AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.5" + rowPointerVehClass + rowPointerSample + rowPointerSensor);

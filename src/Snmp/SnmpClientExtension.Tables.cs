@@ -3,7 +3,6 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
     using System;
     using System.Linq;
     using System.Threading.Tasks;
-    using NtcipSnmpModels = Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
     using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
     using Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet;
     using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
@@ -77,7 +76,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         /// <summary>
         /// Ntcip1209 LoopOutputConditioning 
         /// </summary>
-        public async Task<NtcipSnmpModels.LoopOutputConditionigEntry> LoopOutputConditioningGetAsync(int sensorZoneNum)
+        public async Task<LoopOutputConditionigEntry> LoopOutputConditioningGetAsync(int sensorZoneNum)
         {
             var entries = await this.LoopOutputConditioningGetTableAsync(sensorZoneNum, sensorZoneNum);
             return entries[0];
@@ -99,7 +98,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         /// </summary>
         /// <param name="firstSensorImageZoneNum">The id of the first loop that should be returned</param>
         /// <param name="lastSensorImageZoneNum"> The id of the last loop that should be returned</param>
-        public async Task<NtcipSnmpModels.LoopSensorSetupEntry[]> LoopSensorSetupGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
+        public async Task<LoopSensorSetupEntry[]> LoopSensorSetupGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
         {
             return await Task.Run(() =>
             {
@@ -114,7 +113,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 return slice;
             });
         }
-        public async Task<NtcipSnmpModels.LoopOutputConditionigEntry[]> LoopOutputConditioningGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
+        public async Task<LoopOutputConditionigEntry[]> LoopOutputConditioningGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
         {
             return await Task.Run(() =>
             {
@@ -129,7 +128,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 return slice;
             });
         }
-        public async Task<NtcipSnmpModels.LoopSystemStatusEntry[]> LoopSystemStatusGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
+        public async Task<LoopSystemStatusEntry[]> LoopSystemStatusGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
         {
             return await Task.Run(() =>
             {
@@ -145,7 +144,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             });
         }
 
-        public async Task<NtcipSnmpModels.OutputConditioningEntry[]> OutputConditioningGetTableAsync(int firstSensorZoneNum, int lastSensorZoneNum)
+        public async Task<OutputConditioningEntry[]> OutputConditioningGetTableAsync(int firstSensorZoneNum, int lastSensorZoneNum)
         {
             return await Task.Run(() =>
             {
@@ -161,7 +160,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             });
         }
 
-        public async Task<NtcipSnmpModels.OutputConfigurationEntry[]> OutputConfigurationGetTableAsync(int firstOutputNum, int lastOutputNum)
+        public async Task<OutputConfigurationEntry[]> OutputConfigurationGetTableAsync(int firstOutputNum, int lastOutputNum)
         {
             return await Task.Run(() =>
             {
@@ -177,7 +176,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             });
         }
 
-        public async Task<NtcipSnmpModels.OutputGroupEntry[]> OutputGroupGetTableAsync(int firstOutputGroup, int lastOutputGroup)
+        public async Task<OutputGroupEntry[]> OutputGroupGetTableAsync(int firstOutputGroup, int lastOutputGroup)
         {
             return await Task.Run(() =>
             {
@@ -193,7 +192,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             });
         }
 
-        public async Task<NtcipSnmpModels.ImageData[]> ImageDataGetTableAsync(int firstImageSensorZoneNum, int lastImageSensorZoneNum)
+        public async Task<ImageData[]> ImageDataGetTableAsync(int firstImageSensorZoneNum, int lastImageSensorZoneNum)
         {
             return await Task.Run(() =>
             {
@@ -208,7 +207,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             });
         }
 
-        public async Task<NtcipSnmpModels.SampleDataEntry[]> SampleDataGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
+        public async Task<SampleDataEntry[]> SampleDataGetTableAsync(int firstSensorImageZoneNum, int lastSensorImageZoneNum)
         {
             return await Task.Run(() =>
             {
@@ -242,7 +241,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             });
         }
 
-        public async Task<NtcipSnmpModels.ZoneClassEntry[]> ZoneClassGetTableAsync(int firstSensorZoneNum, int lastSensorZoneNum)
+        public async Task<ZoneClassEntry[]> ZoneClassGetTableAsync(int firstSensorZoneNum, int lastSensorZoneNum)
         {
             return await Task.Run(() =>
             {
