@@ -29,7 +29,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Rest
 
         public async Task PostAlarmAsync(AlarmCollection alarm, string assetGuid, AssetType assetType)
         {
-            string contorllerType = "detectionunits";
+            string controllerType = "detectionunits";
 
             try
             {
@@ -39,7 +39,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Rest
                     // trailing slash: an endpoint ending in "api/" yields "api/detectionunits/".
                     // The added trailing slash makes the relative path resolve beneath this
                     // segment instead of replacing it.
-                    client.BaseAddress = new Uri(omniaServerRestClientConfig.OmniaRestEndpoint + contorllerType + "/");
+                    client.BaseAddress = new Uri(omniaServerRestClientConfig.OmniaRestEndpoint + controllerType + "/");
                     client.DefaultRequestHeaders.Accept.Clear();
                     client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     var httpContent = new StringContent(JsonConvert.SerializeObject(alarm), Encoding.UTF8, "application/json");

@@ -16,9 +16,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         /// <summary>
         /// Cancels the Image build currently in progress
         /// </summary>
-        /// <param name="sesnorZoneNumber"></param>
+        /// <param name="sensorZoneNumber"></param>
         /// <returns></returns>
-        bool? SetCancelBuildInProgress(int sesnorZoneNumber);
+        bool? SetCancelBuildInProgress(int sensorZoneNumber);
 
         /// <summary>
         /// Gets the max sensor zone by getting the value of the row status of the SensorImageSubSystem table

@@ -12,7 +12,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
     public partial class SnmpClientExtension : SnmpClient, ISnmpClientNtcip1209
     {
         /// <summary>
-        /// This _method retrieves conformant most recent data
+        /// This method retrieves conformant most recent data
         /// sample for a sensor's zone numbers.
         /// </summary>
         /// <param name="sensorZoneNumbers">Sensor zone numbers.<see cref="int"/>
@@ -33,18 +33,18 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 //check if sensor zone numbers fit into snmp request
                 if (IsLessThanOrEqual(number, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
                 {
-                    //set requestId to sensor zone number
-                    string _requestId = string.Format(".{0}", number);
+                    //set zoneIndex to sensor zone number
+                    string zoneIndex = string.Format(".{0}", number);
 
                     //create snmp request
                     CreatePdu(PduType.Get);
 
                     //set oids like volumeData, percentOccupancy, speedData, zoneStatus
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.1" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.2" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.3" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.4" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.5" + _requestId);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.1" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.2" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.3" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.4" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.1.1.5" + zoneIndex);
 
                     //get requested data from snmp sample
                     var requestedData = Get();
@@ -55,11 +55,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         datalist.Add(new DataCollectionEntry
                         {
                             SensorZoneNumber = number,
-                            EndTime = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.1" + _requestId),
-                            VolumeData = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.2" + _requestId),
-                            PercentOccupancy = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.3" + _requestId),
-                            SpeedData = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.4" + _requestId),
-                            ZoneStatus = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.5" + _requestId)
+                            EndTime = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.1" + zoneIndex),
+                            VolumeData = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.2" + zoneIndex),
+                            PercentOccupancy = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.3" + zoneIndex),
+                            SpeedData = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.4" + zoneIndex),
+                            ZoneStatus = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.1.1.5" + zoneIndex)
                         });
                     }
                     else
@@ -75,7 +75,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         }
 
         /// <summary>
-        /// This _method retrieves conformant historical data 
+        /// This method retrieves conformant historical data 
         /// for a sensor's zone numbers.
         /// </summary>
         /// <param name="sensorZoneNumbers">Sensor zone numbers.<see cref="int"/>
@@ -96,18 +96,18 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 //check if sensor zone numbers fit into snmp request
                 if (IsLessThanOrEqual(number, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
                 {
-                    //set requestId to sensor zone number
-                    string _requestId = string.Format(".{0}", number);
+                    //set zoneIndex to sensor zone number
+                    string zoneIndex = string.Format(".{0}", number);
 
                     //create snmp request
                     CreatePdu(PduType.Get);
 
                     //set oids like volumeDataBuffer, PercentOccupancyBuffer, SpeedDataBuffer, ZoneStatusBuffer
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.1" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.2" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.3" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.4" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.5" + _requestId);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.1" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.2" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.3" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.4" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.3.2.1.5" + zoneIndex);
 
                     //get requested data from snmp sample
                     var requestedData = Get();
@@ -118,11 +118,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         dataBufferList.Add(new DataBufferEntry
                         {
                             SensorZoneNumber = number,
-                            EndTimeBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.1" + _requestId),
-                            VolumeDataBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.2" + _requestId),
-                            PercentOccupancyBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.3" + _requestId),
-                            SpeedDataBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.4" + _requestId),
-                            ZoneStatusBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.5" + _requestId)
+                            EndTimeBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.1" + zoneIndex),
+                            VolumeDataBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.2" + zoneIndex),
+                            PercentOccupancyBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.3" + zoneIndex),
+                            SpeedDataBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.4" + zoneIndex),
+                            ZoneStatusBuffer = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.2.1.5" + zoneIndex)
                         });
                     }
                     else
@@ -138,7 +138,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         }
 
         /// <summary>
-        /// This _method configure a loop sensor's zone 
+        /// This method configure a loop sensor's zone 
         /// setup traffic parameter.
         /// </summary>
         /// <param name="values">LoopSensorSetupEntry.<see cref="LoopSensorSetupEntry"/>
@@ -159,8 +159,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 //check if sensor zone number fit into snmp request
                 if (IsLessThanOrEqual(value.SensorZoneNumber, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
                 {
-                    //set requestId to sensor zone number
-                    var _requestId = string.Format(".{0}", value.SensorZoneNumber);
+                    //set zoneIndex to sensor zone number
+                    var zoneIndex = string.Format(".{0}", value.SensorZoneNumber);
 
                     //create snmp request
                     CreatePdu(PduType.Set);
@@ -168,16 +168,16 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                     //add oids for configure loop sensor zone system traffic parameter,
                     //like zoneSensitivityMode, zoneSensitivity, zoneFrequencyRange, sensorZoneLoopLayout and
                     //set here their pdu values
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.1" + _requestId,                       
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.1" + zoneIndex,                       
                          value.ZoneSensitivityMode
                     );
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.2" + _requestId,                                          
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.2" + zoneIndex,                                          
                          value.ZoneSensitivity
                     );
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.3" + _requestId,
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.3" + zoneIndex,
                          value.ZoneFrequencyRange 
                     );
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.4" + _requestId,
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.4" + zoneIndex,
                          value.SensorZoneLoopLayout 
                     );
 
@@ -195,7 +195,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         }
 
         /// <summary>
-        /// This _method retrieves loop sensor's zone system traffic parameter.
+        /// This method retrieves loop sensor's zone system traffic parameter.
         /// </summary>
         /// <param name="sensorZoneNumbers">Sensor zone numbers.<see cref="int"/>
         /// </param>
@@ -215,17 +215,17 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 //check if sensor zone number fit into snmp request
                 if (IsLessThanOrEqual(number, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
                 {
-                    //set requestId to sensor zone number
-                    string _requestId = string.Format(".{0}", number);
+                    //set zoneIndex to sensor zone number
+                    string zoneIndex = string.Format(".{0}", number);
 
                     //create snmp request
                     CreatePdu(PduType.Get);
 
                     //set oids like zoneSensitivity, zoneSensitivityMode, zoneFrequencyRange, sensorZoneLoopLayout
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.2" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.1" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.3" + _requestId);
-                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.4" + _requestId);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.2" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.1" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.3" + zoneIndex);
+                    AddVariable("1.3.6.1.4.1.1206.4.2.4.4.1.1.4" + zoneIndex);
 
                     //get requested data from snmp sample
                     var requestedData = Get();
@@ -236,10 +236,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         entryList.Add(new LoopSensorSetupEntry
                         {
                             SensorZoneNumber = number,
-                            ZoneSensitivity = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.2" + _requestId),
-                            ZoneSensitivityMode = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.1" + _requestId),
-                            ZoneFrequencyRange = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.3" + _requestId),
-                            SensorZoneLoopLayout = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.4" + _requestId)
+                            ZoneSensitivity = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.2" + zoneIndex),
+                            ZoneSensitivityMode = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.1" + zoneIndex),
+                            ZoneFrequencyRange = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.3" + zoneIndex),
+                            SensorZoneLoopLayout = requestedData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.1.1.4" + zoneIndex)
                         });
                     }
                     else
@@ -255,7 +255,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
         }
 
         /// <summary>
-        /// This _method retrieves loop sensor's zone status of traffic parameter.
+        /// This method retrieves loop sensor's zone status of traffic parameter.
         /// </summary>
         /// <param name="sensorZoneNumbers">Sensor zone numbers.<see cref="int"/>
         /// </param>
@@ -299,20 +299,20 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                     //check if sensor zone number fit into snmp request
                     if (IsLessThanOrEqual(number, "1.3.6.1.4.1.1206.4.2.4.1.4.0"))
                     {
-                        //set request id to sensor zone number
-                        string _requestId = string.Format(".{0}", number);
+                        //set zoneIndex to sensor zone number
+                        string zoneIndex = string.Format(".{0}", number);
 
                         //create snmp request
                         CreatePdu(PduType.Get);
 
                         //add OIDS like zoneInductivity, zoneFrequency, zoneInductivityChange, zonePercentInductivityChange,
                         //zoneFaultHistory and zoneFaultCount
-                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.1" + _requestId);
-                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.2" + _requestId);
-                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.3" + _requestId);
-                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.6" + _requestId);
-                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.4" + _requestId);
-                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.5" + _requestId);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.1" + zoneIndex);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.2" + zoneIndex);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.3" + zoneIndex);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.6" + zoneIndex);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.4" + zoneIndex);
+                        AddVariable("1.3.6.1.4.1.1206.4.2.4.4.3.1.5" + zoneIndex);
 
                         //get requested data fromm snmp status entry
                         var requestedStatusData = Get();
@@ -323,12 +323,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                             statusList.Add(new LoopSystemStatusEntry
                             {
                                 SensorZoneNumber = number,
-                                ZoneInductance = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.1" + _requestId),
-                                ZoneFrequency = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.2" + _requestId),
-                                ZoneInductanceChange = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.3" + _requestId),
-                                ZonePercentInductanceChange = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.6" + _requestId),
-                                ZoneFaultHistory = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.4" + _requestId),
-                                ZoneFaultCount = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.5" + _requestId)
+                                ZoneInductance = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.1" + zoneIndex),
+                                ZoneFrequency = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.2" + zoneIndex),
+                                ZoneInductanceChange = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.3" + zoneIndex),
+                                ZonePercentInductanceChange = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.6" + zoneIndex),
+                                ZoneFaultHistory = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.4" + zoneIndex),
+                                ZoneFaultCount = requestedStatusData.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.4.3.1.5" + zoneIndex)
                             });
                         }
                         else

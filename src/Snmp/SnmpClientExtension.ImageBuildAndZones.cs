@@ -46,8 +46,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         return null;
                     }
                 }
-                var hadProblem = true;
-                while (hadProblem)
+                var keepPolling = true;
+                while (keepPolling)
                 {
                     // check the ImageBuildState
                     CreatePdu(PduType.Get);
@@ -71,17 +71,17 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                             }
                             else if (returnValue == (int?)ImageBuildState.Image_Building_In_Process)
                             {
-                                hadProblem = false;
+                                keepPolling = false;
                             }
                             else
                             {
-                                hadProblem = false;
+                                keepPolling = false;
                             }
                         }
                         else
                         {
                             // for some reason we can't find the value for the oid
-                            hadProblem = false;
+                            keepPolling = false;
                         }
                     }
                     else
@@ -182,9 +182,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 CreatePdu(PduType.Get);
                 AddVariable($"1.3.6.1.4.1.1206.4.2.4.1.5.1.1.{i}");
                 var stateResult = Get();
-                if (stateResult != null && stateResult.TryGetValue($"1.3.6.1.4.1.1206.4.2.4.1.5.1.1.{i}", out var octetData1))
+                if (stateResult != null && stateResult.TryGetValue($"1.3.6.1.4.1.1206.4.2.4.1.5.1.1.{i}", out var zoneNumber))
                 {
-                    sensorZones.Add((int)(dynamic)octetData1);
+                    sensorZones.Add((int)(dynamic)zoneNumber);
                 }
             }
             if (sensorZones.Count != maxSensorZone)

@@ -143,14 +143,14 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 string rowPointerSensor = string.Format(".{0}", sensorZoneNumber);
                 string rowPointerSample = string.Empty;
                 string rowPointerVehClass = string.Empty;
-                int? endTime = null;
-                int? id = null;
-                bool test = true;
-                while (IsLessThanOrEqual(sampleEntryNum, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointerSensor) & test)
+                int? sequenceNumberBefore = null;
+                int? sequenceNumberAfter = null;
+                bool searching = true;
+                while (IsLessThanOrEqual(sampleEntryNum, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.1" + rowPointerSensor) & searching)
                 {
                     rowPointerSample = string.Format(".{0}", sampleEntryNum);
                     Dictionary<string, object> variables;
-                    object const2Value;
+                    object sequenceNumberValue;
 
                     if (IsLessThanOrEqual(sampleZoneClass, @"1.3.6.1.4.1.1206.4.2.4.3.3.1.2" + rowPointerSensor))
                     {
@@ -162,10 +162,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         {
                             break;
                         }
-                        const2Value = null;
-                        variables.TryGetValue(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor, out const2Value);
+                        sequenceNumberValue = null;
+                        variables.TryGetValue(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor, out sequenceNumberValue);
 
-                        endTime = (dynamic)const2Value;
+                        sequenceNumberBefore = (dynamic)sequenceNumberValue;
 
                         CreatePdu(PduType.Get);
                         AddVariable(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.3" + rowPointerVehClass + rowPointerSample + rowPointerSensor);
@@ -180,9 +180,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         {
                             break;
                         }
-                        const2Value = null;
-                        variables.TryGetValue(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor, out const2Value);
-                        id = (dynamic)const2Value;
+                        sequenceNumberValue = null;
+                        variables.TryGetValue(@"1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + rowPointerVehClass + rowPointerSample + rowPointerSensor, out sequenceNumberValue);
+                        sequenceNumberAfter = (dynamic)sequenceNumberValue;
 
                         result = new SnmpModels.SampleDataEntry
                         {
@@ -198,14 +198,14 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         };
                     }
 
-                    if (endTime != id || (!endTime.HasValue && !id.HasValue))
+                    if (sequenceNumberBefore != sequenceNumberAfter || (!sequenceNumberBefore.HasValue && !sequenceNumberAfter.HasValue))
                     {
                         result = null;
                         sampleEntryNum++;
                     }
                     else
                     {
-                        test = false;
+                        searching = false;
                     }
 
                 }

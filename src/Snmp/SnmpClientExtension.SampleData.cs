@@ -16,8 +16,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 var sensorZoneIndex = $".{sensorZoneNumber}";
                 var sampleCollectionIndex = string.Empty;
                 var sampleEntryIndex = string.Empty;
-                int? currentSampleZoneStatus = null;
-                int? previousSampleZoneStatus = null;
+                int? sequenceNumberBefore = null;
+                int? sequenceNumberAfter = null;
                 int? readAgainEntryNum = null;
 
                 // creation of an SNMP request for obtaining the number of zone classes and max number of collection sets in one zone class
@@ -69,7 +69,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                 zoneClassValuesDictionary.TryGetValue(
                                     "1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex +
                                     sampleCollectionIndex + sensorZoneIndex, out valueFromDictionary);
-                                currentSampleZoneStatus = (dynamic)valueFromDictionary;
+                                sequenceNumberBefore = (dynamic)valueFromDictionary;
                             }
 
                             // creation of an SNMP request for obtaining zone data for a sample collection set and an entry
@@ -93,7 +93,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                 zoneClassValuesDictionary.TryGetValue(
                                     "1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex +
                                     sampleCollectionIndex + sensorZoneIndex, out valueFromDictionary);
-                                previousSampleZoneStatus = (dynamic)valueFromDictionary;
+                                sequenceNumberAfter = (dynamic)valueFromDictionary;
                             }
 
                             // Create a new entry
@@ -111,7 +111,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                             });
                         }
 
-                        if (currentSampleZoneStatus != previousSampleZoneStatus || (currentSampleZoneStatus == null && previousSampleZoneStatus == null))
+                        if (sequenceNumberBefore != sequenceNumberAfter || (sequenceNumberBefore == null && sequenceNumberAfter == null))
                         {
                             sampleDatas.RemoveAll(sampleDataEntry => sampleDataEntry.SampleEntryNum == entryNumIndex);
 
@@ -146,8 +146,8 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 string sensorZoneIndex = $".{sensorZoneNumber}";
                 var sampleCollectionIndex = string.Empty;
                 var sampleEntryIndex = string.Empty;
-                int? currentSampleZoneStatus = null;
-                int? previousSampleZoneStatus = null;
+                int? sequenceNumberBefore = null;
+                int? sequenceNumberAfter = null;
 
                 sampleCollectionIndex = $".{entryNumIndex}";
 
@@ -187,7 +187,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                     zoneClassValuesDictionary.TryGetValue(
                                         "1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex +
                                         sampleCollectionIndex + sensorZoneIndex, out valueFromDictionary);
-                                    currentSampleZoneStatus = (dynamic)valueFromDictionary;
+                                    sequenceNumberBefore = (dynamic)valueFromDictionary;
                                 }
 
                                 // creation of an SNMP request for obtaining data for the sample collection set of values in progress and an entry
@@ -211,7 +211,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                     zoneClassValuesDictionary.TryGetValue(
                                         "1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex +
                                         sampleCollectionIndex + sensorZoneIndex, out valueFromDictionary);
-                                    previousSampleZoneStatus = (dynamic)valueFromDictionary;
+                                    sequenceNumberAfter = (dynamic)valueFromDictionary;
                                 }
 
                                 // Create a new entry
@@ -228,7 +228,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                     SampleSequenceNumber = (dynamic)zoneClassValuesDictionary.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.3.4.1.8" + sampleEntryIndex + sampleCollectionIndex + sensorZoneIndex),
                                 });
                             }
-                            if (currentSampleZoneStatus == previousSampleZoneStatus && (currentSampleZoneStatus != null || previousSampleZoneStatus != null))
+                            if (sequenceNumberBefore == sequenceNumberAfter && (sequenceNumberBefore != null || sequenceNumberAfter != null))
                             {
                                 keepLooping = false;
                             } else

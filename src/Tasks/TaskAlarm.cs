@@ -63,10 +63,10 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 TrySendingAlarms();
                 Logger.Info("Work done.");
             }
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                Logger.Error("Error while accomplishing the task: " + exx.Message);
-                Logger.Debug("Details: " + exx.StackTrace);
+                Logger.Error("Error while accomplishing the task: " + ex.Message);
+                Logger.Debug("Details: " + ex.StackTrace);
             }
         }
 

@@ -18,7 +18,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 {
     /// <summary>
     /// This task checks in certain intervals of time if there is any alignments between
-    /// the lists of Detection Units and Detectors present in Statusmap and junctionСontrollers
+    /// the lists of Detection Units and Detectors present in Statusmap and junctionControllers
     /// </summary>
     public class TaskAssetsAlignment : TaskBase
     {
@@ -239,15 +239,15 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             }
         }
 
-        private Asset CreateDetector(string detectionUnitExternalId, Asset detectionUnit,  int count)
+        private Asset CreateDetector(string detectionUnitExternalId, Asset detectionUnit,  int sensorZoneNumber)
             {
                 var newDetector = new Asset()
                 {
                     LastUpdate = Clock.Now,
                     Uid = UidGenerator.New,
                     SystemUid = config.SystemUid,
-                    Code = count.ToString(),
-                    ExternalId = detectionUnitExternalId + "-" + count.ToString(),
+                    Code = sensorZoneNumber.ToString(),
+                    ExternalId = detectionUnitExternalId + "-" + sensorZoneNumber.ToString(),
                     Type = AssetType.Sensor,
                     Category = AssetCategoryType.Traffic,
                     Description = string.Empty,

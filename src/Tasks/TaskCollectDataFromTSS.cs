@@ -147,9 +147,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             return Task.CompletedTask;
         }
 
-        private void GetDataFromTssAndSend(Dictionary<string, ISnmpClientConfiguration> TSSConnectionValues, List<Asset> detectionUnits, Dictionary<string, List<Asset>> detectors)
+        private void GetDataFromTssAndSend(Dictionary<string, ISnmpClientConfiguration> tssConnectionValues, List<Asset> detectionUnits, Dictionary<string, List<Asset>> detectors)
         {
-            foreach (KeyValuePair<string, ISnmpClientConfiguration> sc in TSSConnectionValues)
+            foreach (KeyValuePair<string, ISnmpClientConfiguration> sc in tssConnectionValues)
             {
                 var isError = false;
                 if (!lastSentAggregatedSampleTime.ContainsKey(sc.Key))
@@ -226,14 +226,14 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     continue;
                 }
 
-                var measurementVolume = new Measurement()
+                var measurementPerClass = new Measurement()
                 {
                     AssociatedAsset = rawMeasure?.Uid,
                     MeasurementTime = Clock.Now,
                     Classifications = new List<MeasurementClassificationData>(),
                     Type = MeasurementType.Raw
                 };
-                var measurementOcc = new Measurement()
+                var aggregatedMeasurement = new Measurement()
                 {
                     AssociatedAsset = GetDetector(detectionUnitUid, detectionUnit, detectors, sensorZoneNumber)?.Uid,
                     MeasurementTime = Clock.Now,
@@ -306,7 +306,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                         measureClass.Samples.AddRange(new List<Sample>(){ sampleVolume, sampleSpeed, sampleOccupancy });
                     }
 
-                    measurementVolume.Classifications.Add(measureClass);
+                    measurementPerClass.Classifications.Add(measureClass);
                 }
 
                 var discreteSampleVolume = new Sample()
@@ -349,12 +349,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                      this.lastSentAggregatedSampleTime[detectionUnitUid][sensorZoneNumber] != calculationSampleTime) ||
                      !this.lastSentAggregatedSampleTime[detectionUnitUid].ContainsKey(sensorZoneNumber))
                 {
-                    measurementOcc.Samples.AddRange(new List<Sample>(){ discreteSampleVolume,
+                    aggregatedMeasurement.Samples.AddRange(new List<Sample>(){ discreteSampleVolume,
                         discreteSampleOccupancy,
                         discreteSampleSpeed,});               
 
-                    measurements.Add(measurementOcc);
-                    measurements.Add(measurementVolume);
+                    measurements.Add(aggregatedMeasurement);
+                    measurements.Add(measurementPerClass);
 
                     this.lastSentAggregatedSampleTime[detectionUnitUid][sensorZoneNumber] = calculationSampleTime;
                 }
@@ -379,7 +379,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         }
 
         /// <summary>
-        /// Gets the wieghted average rate.
+        /// Gets the weighted average rate.
         /// </summary>
         /// <param name="values">The list of speeds.</param>
         /// <param name="weights">The list of volumes as weights.</param>

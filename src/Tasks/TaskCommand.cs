@@ -276,11 +276,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             {
                 // Reads from the database only; responses still waiting in commandResponseToStore
                 // are not resent until a store tick has written them.
-                CommandResponseCollection CommandResponseCollection = LoadStoredCommandResponseForResend();
+                CommandResponseCollection commandResponseCollection = LoadStoredCommandResponseForResend();
 
                 // With nothing stored there is nothing to send; the finally block still releases
                 // the lock on this early return.
-                if (CommandResponseCollection.Items.Count == 0)
+                if (commandResponseCollection.Items.Count == 0)
                 {
                     return;
                 }
@@ -288,7 +288,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 Logger.Info("Trying to send stored Command Response.");
 
                 //Send collection
-                if (messageBroker.Send(config.OutcomingQueue, CommandResponseCollection))
+                if (messageBroker.Send(config.OutcomingQueue, commandResponseCollection))
                 {
                     // Rows are deleted only after Send returns true; on false they stay and the
                     // next tick sends them again.

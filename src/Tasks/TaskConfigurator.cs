@@ -879,13 +879,13 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             var sensorZoneNumberFormatted = $".{sensorZoneNumber}";
             snmpClient.CreatePdu(PduType.Get);
             snmpClient.AddVariable("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted);
-            int? SensorZonePairedZoneSpacing = null;
+            int? sensorZonePairedZoneSpacing = null;
             Dictionary<string,object> getResult = snmpClient.Get();
             if (getResult != null)
             {
-                SensorZonePairedZoneSpacing = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted);
+                sensorZonePairedZoneSpacing = getResult.GetValueOrDefault("1.3.6.1.4.1.1206.4.2.4.1.5.1.10"+sensorZoneNumberFormatted);
             }
-            return SensorZonePairedZoneSpacing;
+            return sensorZonePairedZoneSpacing;
         }
 
         /// <summary>

@@ -98,9 +98,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         {           
         }
 
-        private void GetDataFromTss(Dictionary<string,ISnmpClientConfiguration> TSSConnectionValues, Dictionary<string, List<Asset>> detectors)
+        private void GetDataFromTss(Dictionary<string,ISnmpClientConfiguration> tssConnectionValues, Dictionary<string, List<Asset>> detectors)
         {
-            foreach(var item in TSSConnectionValues)
+            foreach(var item in tssConnectionValues)
             {
                 Logger.Info($"Getting diagnostic status of item {item.Key}.");
                 this.snmpClient.SetConfig(item.Value);
@@ -125,7 +125,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     this.SendDiagnosticStatus(detectionUnitDown);
 
                     this.SetAllDetectorsDown(detectors, item.Key);
-                    this.SendAlarmToQueue(TssStatuses.TSSNotReachable, item.Key);
+                    this.SetDiagnosticAlarm(TssStatuses.TSSNotReachable, item.Key);
                 }
                 else
                 {
@@ -163,24 +163,24 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 {
                     case 1:
                         sensorSystemStatusToUse = "DOWN";
-                        this.SendAlarmToQueue(TssStatuses.TSSNotOperatingNormally, item.Key);
+                        this.SetDiagnosticAlarm(TssStatuses.TSSNotOperatingNormally, item.Key);
                         break;
                     case 6:
                     case 7:
                     case 8:
                         sensorSystemStatusToUse = "DOWN";
-                        this.SendAlarmToQueue(TssStatuses.TSSInHardwareFault, item.Key);
+                        this.SetDiagnosticAlarm(TssStatuses.TSSInHardwareFault, item.Key);
                         break;
                     case 2:
                     case 3:
                     case 4:
                     case 5:
                         sensorSystemStatusToUse = "UP";
-                        this.SendAlarmToQueue(TssStatuses.TSSIsOk, item.Key);
+                        this.SetDiagnosticAlarm(TssStatuses.TSSIsOk, item.Key);
                         break;
                     default:
                         sensorSystemStatusToUse = "DOWN";
-                        this.SendAlarmToQueue(TssStatuses.TSSNotOperatingNormally, item.Key);
+                        this.SetDiagnosticAlarm(TssStatuses.TSSNotOperatingNormally, item.Key);
                         break;
                 }
                 
@@ -256,7 +256,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
 
             return;
         }
-        private void SendAlarmToQueue(TssStatuses status, string AssociatedAsset)
+        private void SetDiagnosticAlarm(TssStatuses status, string associatedAsset)
         {
             var alarm = new AlarmDb();
             switch(status)
@@ -295,18 +295,18 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                     break;
             }
             
-            alarm.AssociatedAsset = AssociatedAsset;
+            alarm.AssociatedAsset = associatedAsset;
             alarm.Uid = Guid.NewGuid().ToString();
             alarm.ExternalId = string.Empty;
             if(status != TssStatuses.TSSIsOk)
             {
                 alarm.EndTime = null;
-                this.alarmService.SetAlarm(AssociatedAsset, AlarmType.Diagnostic, alarm);
+                this.alarmService.SetAlarm(associatedAsset, AlarmType.Diagnostic, alarm);
             }
             else
             {
                 alarm.EndTime = Clock.Now;
-                this.alarmService.SetAlarm(AssociatedAsset, AlarmType.Diagnostic, alarm); 
+                this.alarmService.SetAlarm(associatedAsset, AlarmType.Diagnostic, alarm); 
             }
         }
         #endregion

@@ -5,27 +5,27 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Utility
 {
     public static class ObjectSerializer
     {
-        public static byte[] Serialize(object ToSerialize)
+        public static byte[] Serialize(object toSerialize)
         {
-            if (ToSerialize == null)
+            if (toSerialize == null)
             {
                 return null;
             }
 
             var binForm = new BinaryFormatter();
             using var memStream = new MemoryStream();
-            binForm.Serialize(memStream, ToSerialize);
+            binForm.Serialize(memStream, toSerialize);
             return memStream.ToArray();
         }
 
-        public static object Deserialize(byte[] ToDeserialize)
+        public static object Deserialize(byte[] toDeserialize)
         {
-            if (ToDeserialize == null)
+            if (toDeserialize == null)
             {
                 return null;
             }
 
-            using var memStream = new MemoryStream(ToDeserialize);
+            using var memStream = new MemoryStream(toDeserialize);
             var binForm = new BinaryFormatter();
             return binForm.Deserialize(memStream);
         }

@@ -21,7 +21,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.WorkerService
 
         public DateTime GetSampleTime(string associatedAssetUid, int retrievedSampleEndTime)
         {
-            if (!timings.ContainsKey(associatedAssetUid) || (Clock.Now - GetLastupdate(associatedAssetUid)).TotalMinutes > expiringMinutes )
+            if (!timings.ContainsKey(associatedAssetUid) || (Clock.Now - GetLastUpdate(associatedAssetUid)).TotalMinutes > expiringMinutes )
             {
                 timings[associatedAssetUid] = new TimingMapping
                 {
@@ -39,7 +39,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.WorkerService
             return timings[associatedAssetUid].CorrespondingDateTime.ToUniversalTime();
         }
 
-        private DateTime GetLastupdate(string associatedAssetUid)
+        private DateTime GetLastUpdate(string associatedAssetUid)
         {
             if (!lastUpdatesUTC.ContainsKey(associatedAssetUid))
             {
