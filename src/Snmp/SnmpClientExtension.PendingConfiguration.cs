@@ -28,9 +28,9 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 if (response != null)
                 {
                     dynamic currentMode = null;
-                    if (response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode) && currentMode != 8)
+                    if (response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode) && currentMode != (int)TssStatuses.PendingConfigurationFileContainsErrors)
                     {
-                        if (currentMode != 4)
+                        if (currentMode != (int)TssStatuses.TSSInPendingConfiguration)
                         {
                             result = false;
                         }
@@ -53,11 +53,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
                                     if (response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode))
                                     {
-                                        if (currentMode == 2)
+                                        if (currentMode == (int)TssStatuses.TSSIsOk)
                                         {
                                             result = true;
                                         }
-                                        else if (currentMode != 3)
+                                        else if (currentMode != (int)TssStatuses.TSSInitializing)
                                         {
                                             result = false;
                                         }
@@ -66,7 +66,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                                             Thread.Sleep(StatusPollInterval);
                                         }
                                     }
-                                } while (--value > 0 && currentMode == 3);
+                                } while (--value > 0 && currentMode == (int)TssStatuses.TSSInitializing);
                             }
                         }
                     }
@@ -85,12 +85,12 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             bool? result = default;
             var response = Get();
             dynamic currentMode = null;
-            if (response != null && response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode) && currentMode != 8)
+            if (response != null && response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode) && currentMode != (int)TssStatuses.PendingConfigurationFileContainsErrors)
             {
                 response = Get();
                 if (response != null && response.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out currentMode))
                 {
-                    if (currentMode != 4)
+                    if (currentMode != (int)TssStatuses.TSSInPendingConfiguration)
                     {
                         result = false;
                     }

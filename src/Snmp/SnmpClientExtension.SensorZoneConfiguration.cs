@@ -16,7 +16,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
             var nextState = Get();
             object state = null;
 
-            if (nextState != null && nextState.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out state) && (dynamic)state != 6)
+            if (nextState != null && nextState.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out state) && (dynamic)state != (int)TssStatuses.TSSInHardwareFault)
             {
                 CreatePdu(PduType.Set);
                 AddVariable("1.3.6.1.4.1.1206.4.2.4.1.1.0", 5);
@@ -30,11 +30,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                         nextState = Get();
                         if (nextState == null)
                             return null;
-                    } while (nextState.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out state) && (dynamic)state == 5);
+                    } while (nextState.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out state) && (dynamic)state == (int)TssStatuses.TSSInValidatingPendingConfiguration);
 
-                    if ((dynamic)state == 4)
+                    if ((dynamic)state == (int)TssStatuses.TSSInPendingConfiguration)
                         result = true;
-                    else if ((dynamic)state == 8)
+                    else if ((dynamic)state == (int)TssStatuses.PendingConfigurationFileContainsErrors)
                         result = false;
                 }
             }

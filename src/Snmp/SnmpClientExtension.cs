@@ -89,7 +89,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
                 if (result != null
                     && result.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out dynamic resetStatus))
                 {
-                    if (resetStatus == 3 || resetStatus == 4 || resetStatus == 5)
+                    if (resetStatus == (int)TssStatuses.TSSInitializing || resetStatus == (int)TssStatuses.TSSInPendingConfiguration || resetStatus == (int)TssStatuses.TSSInValidatingPendingConfiguration)
                     {
                         return false;
                     }
@@ -112,11 +112,11 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
                             if (result.TryGetValue("1.3.6.1.4.1.1206.4.2.4.1.2.0", out resetStatus))
                             {
-                                if (resetStatus == 2)
+                                if (resetStatus == (int)TssStatuses.TSSIsOk)
                                 {
                                     isReset = true;
                                 }
-                                else if (resetStatus != 3)
+                                else if (resetStatus != (int)TssStatuses.TSSInitializing)
                                 {
                                     isReset = false;
                                 }
@@ -128,7 +128,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 
                             resetAttribute--;
                         }
-                        while (resetAttribute > 0 && resetStatus == 3);
+                        while (resetAttribute > 0 && resetStatus == (int)TssStatuses.TSSInitializing);
                     }
                 }
             }

@@ -161,20 +161,20 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
                 var sensorSystemStatusToUse = "";
                 switch((int)(dynamic)resultOid)
                 {
-                    case 1:
+                    case (int)TssStatuses.TSSNotOperatingNormally:
                         sensorSystemStatusToUse = "DOWN";
                         this.SetDiagnosticAlarm(TssStatuses.TSSNotOperatingNormally, item.Key);
                         break;
-                    case 6:
-                    case 7:
-                    case 8:
+                    case (int)TssStatuses.TSSInHardwareFault:
+                    case (int)TssStatuses.FaultDetectedInConfigurationFile:
+                    case (int)TssStatuses.PendingConfigurationFileContainsErrors:
                         sensorSystemStatusToUse = "DOWN";
                         this.SetDiagnosticAlarm(TssStatuses.TSSInHardwareFault, item.Key);
                         break;
-                    case 2:
-                    case 3:
-                    case 4:
-                    case 5:
+                    case (int)TssStatuses.TSSIsOk:
+                    case (int)TssStatuses.TSSInitializing:
+                    case (int)TssStatuses.TSSInPendingConfiguration:
+                    case (int)TssStatuses.TSSInValidatingPendingConfiguration:
                         sensorSystemStatusToUse = "UP";
                         this.SetDiagnosticAlarm(TssStatuses.TSSIsOk, item.Key);
                         break;
