@@ -1,10 +1,10 @@
-using global::Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
+using Braroro.Elvovia.TC.Libs.Abstractions.SnmpClient;
 using Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp.SnmpModels;
 using System.Collections.Generic;
 
 namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Snmp
 {
-    public partial class SnmpClientExtension : global::Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient, ISnmpClientNtcip1209
+    public partial class SnmpClientExtension : Braroro.Elvovia.TC.Libs.SnmpClient.SnmpSharpNet.SnmpClient, ISnmpClientNtcip1209
     {
         public bool? ValidateAPendingConfiguration()
         {

@@ -120,7 +120,7 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
         }
 
         /// <summary>
-        /// Inicialize and start timers.
+        /// Initialize and start timers.
         /// </summary>
         private void InitializeTimers()
         {
@@ -285,21 +285,19 @@ namespace Braroro.Elvovia.TC.Omnia.Ntcip1209Adapter.Tasks
             }
             try 
             {
+                var toSend = LoadStoredCommandResponseForResend();
+                // This return still passes through finally, so the lock is released when there
+                // is nothing to send.
+                if (toSend.Items.Count == 0) return;
+                Logger.Info("Trying to send stored Command Response.");
+                // One Send carries every stored response, so one failure means the whole set
+                // is tried again on the next tick.
+                if (messageBroker.Send(config.OutcomingQueue, toSend))
                 {
-                    var toSend = LoadStoredCommandResponseForResend();
-                    // This return still passes through finally, so the lock is released when there
-                    // is nothing to send.
-                    if (toSend.Items.Count == 0) return;
-                    Logger.Info("Trying to send stored Command Response.");
-                    // One Send carries every stored response, so one failure means the whole set
-                    // is tried again on the next tick.
-                    if (messageBroker.Send(config.OutcomingQueue, toSend))
-                    {
-                        Logger.Info("Command Response stored send. Deleting from DB.");
-                        // Rows are removed only on this success path, after the send has returned
-                        // true.
-                        commandResponseDbRepository.Delete(commandResponseDbRepository.GetAll().Where(a => a.SourceTask == SourceTask.TaskConfigurator).ToList());
-                    }
+                    Logger.Info("Command Response stored send. Deleting from DB.");
+                    // Rows are removed only on this success path, after the send has returned
+                    // true.
+                    commandResponseDbRepository.Delete(commandResponseDbRepository.GetAll().Where(a => a.SourceTask == SourceTask.TaskConfigurator).ToList());
                 }
             }
             catch (Exception exception)
